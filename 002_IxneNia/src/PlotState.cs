@@ -1,0 +1,9 @@
+namespace IxneNia 
+{
+    public enum PlotState
+    {
+        MONITORING,
+        ANALYZING,
+        WAITING
+    }
+}

@@ -1,0 +1,7 @@
+namespace IxneNia.Utilities
+{
+    public interface IClosable
+    {
+        public void Close();
+    }
+}
