@@ -89,7 +89,7 @@ namespace PeltevanLib
 
             // The port must appear in the list of detected devices, otherwise the constructor
             // throws before any serial service exists.
-            List<PeltevanPort> openPorts = PeltevanSerialService.GetPorts();
+            List<PeltevanPort> openPorts = PeltevanSerialService.GetPeltevanPorts();
 
             bool portOpen = false;
             foreach(PeltevanPort port in openPorts)
@@ -123,7 +123,7 @@ namespace PeltevanLib
             {
                 // A timeout or a missing port leaves the device info null, so IsConnected stays
                 // false and null is returned.
-                HFDeviceID? devIdMessage = _serialServ.StartRx(normalModeStart: true);
+                HFDeviceID? devIdMessage = _serialServ.StartRx(checkDevId: true);
                 _devInfo = new PeltevanDeviceInfo(devIdMessage);
             }
             catch(System.TimeoutException) { return null; }
@@ -147,7 +147,7 @@ namespace PeltevanLib
 
         public void FlashConnect()
         {
-            _serialServ.StartRx(normalModeStart:false);
+            _serialServ.StartRx(checkDevId:false);
             return;
         }
 
@@ -415,7 +415,7 @@ namespace PeltevanLib
             TELDEMEXModelID modelId = GetModelId().Value;
             
             List<IPeltevanSignal> signalVals = new List<IPeltevanSignal>();
-            TELDEMEXDefStructure defTable = TELDEMEXCommon.GetDefTableFromModId(modelId);
+            List<TELDEMEXSignalDefinition> defTable = TELDEMEXCommon.GetDefTableFromModId(modelId);
             long timestamp = args.HDLCFrameEvent.BinaryEvent.TimestampMs;
 
 

@@ -180,7 +180,7 @@ public static class TELDEMEXCommonSignalDefinitions {
     public static List<TELDEMEXSignalDefinition> TELDEMEX30001SignalTable = [
         // General signals
         new TELDEMEXSignalDefinition("vbatt", "Vbatt", logicalChannel: 0x00, padding: 0, bitLength: 32, dataType: TELDEMEXDataType.DT_SINGLE, numElements: 1, unit: TELDEMEXUnit.VOLT, scaling: 1f, offset: 0f, min: 0, max: 99),
-        new TELDEMEXSignalDefinition("an0", "Analog 0", logicalChannel: 0x00, padding: 0, bitLength: 32, dataType: TELDEMEXDataType.DT_UINT, numElements: 1, unit: TELDEMEXUnit.VOLT, scaling: 1f, offset: 0f, min: 0, max: 0),
+        new TELDEMEXSignalDefinition("an0", "Analog 0", logicalChannel: 0x00, padding: 0, bitLength: 32, dataType: TELDEMEXDataType.DT_UINT, numElements: 1, unit: TELDEMEXUnit.VOLT, scaling: 1f, offset: 0f, min: 0, max: 3.4f),
         new TELDEMEXSignalDefinition("an1", "Analog 1", logicalChannel: 0x00, padding: 0, bitLength: 32, dataType: TELDEMEXDataType.DT_UINT, numElements: 1, unit: TELDEMEXUnit.VOLT, scaling: 1f, offset: 0f, min: 0, max: 3.4f),
         new TELDEMEXSignalDefinition("an2", "Analog 2", logicalChannel: 0x00, padding: 0, bitLength: 32, dataType: TELDEMEXDataType.DT_UINT, numElements: 1, unit: TELDEMEXUnit.VOLT, scaling: 1f, offset: 0f, min: 0, max: 3.4f),
         new TELDEMEXSignalDefinition("an3", "Analog 3", logicalChannel: 0x00, padding: 0, bitLength: 32, dataType: TELDEMEXDataType.DT_UINT, numElements: 1, unit: TELDEMEXUnit.VOLT, scaling: 1f, offset: 0f, min: 0, max: 3.4f),

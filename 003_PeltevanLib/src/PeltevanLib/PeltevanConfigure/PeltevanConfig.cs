@@ -138,7 +138,7 @@ namespace PeltevanLib.PeltevanConfigure
                 var chanType = PeltevanConfigUtils.GetTypeFromString(cfgLine);
                 chanTypes.Add(chanType);
                 // check if we've passed into group1
-                if (chanTypes.Count > 10 && chanType != PeltevanChanType.NONE)
+                if (chanTypes.Count > 10 && chanTypes.Count <= 14 && chanType != PeltevanChanType.NONE)
                     shield1Type = chanType;
 
                 // check if we've passed into group2

@@ -131,22 +131,29 @@ namespace PeltevanLib.PeltevanSerial
         //Async serial port read function. This is called recursively by the async function to keep reading all time.
         private void StartReadSerialData()
         {
-            // Each completed read starts the next one, until the flag is cleared.
-            _serialPort.BaseStream.BeginRead(_rxArray, 0, _rxArray.Length, (IAsyncResult ar) => {
+            // Each completed read starts the next one on the same stream, until the port is closed.
+            // A read that ends after the port was closed, or closed and opened again, belongs to an
+            // earlier opening: it is no disconnect and starts no read.
+            Stream stream = _serialPort.BaseStream;
+            stream.BeginRead(_rxArray, 0, _rxArray.Length, (IAsyncResult ar) => {
 
+                bool sameOpening() => _shouldRx && _serialPort.IsOpen && stream == _serialPort.BaseStream;
                 try {
-                    int actualLength = _serialPort.BaseStream.EndRead(ar);
+                    int actualLength = stream.EndRead(ar);
                     byte[] received = new byte[actualLength];
                     Buffer.BlockCopy(_rxArray, 0, received, 0, actualLength);
                     HandleDataReceived(received);
                 }
                 catch(Exception)
                 {
-                    HandleUnexpectedDC();
+                    if (sameOpening())
+                    {
+                        HandleUnexpectedDC();
+                    }
                     return;
                 }
 
-                if (_shouldRx) {
+                if (sameOpening()) {
                     StartReadSerialData();
                 }
 

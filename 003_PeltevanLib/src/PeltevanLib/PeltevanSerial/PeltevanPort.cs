@@ -1,5 +1,4 @@
 using System.IO.Ports;
-using System.Management;
 using System.Reflection.Metadata.Ecma335;
 using TELDEMEX_Common;
 using PeltevanLib.PeltevanMessages;

@@ -52,6 +52,36 @@ namespace PeltevanLib.PeltevanSerial
             return null;
         }
 
+        /// <summary>
+        /// Asks every serial port the system lists for its device ID. A port that answers is listed
+        /// with the thermal type of its model; one that gives no ID in time, or can't be opened, is
+        /// listed as NONE.
+        /// </summary>
+        public static List<PeltevanPort> GetPeltevanPorts()
+        {
+            var ports = new List<PeltevanPort>();
+            foreach (string name in SerialPort.GetPortNames())
+            {
+                PeltevanChanType thermType = PeltevanChanType.NONE;
+                PeltevanSerialService? probe = null;
+                try
+                {
+                    probe = new PeltevanSerialService(name, PeltevanSerialConstants.PeltevanBaudRate);
+                    thermType = new PeltevanDeviceInfo(probe.StartRx()).ThermType;
+                }
+                catch (Exception)
+                {
+                    // No ID in time, or a port that can't be opened, leaves the type NONE.
+                }
+                finally
+                {
+                    probe?.StopRx();
+                }
+                ports.Add(new PeltevanPort(name, thermType));
+            }
+            return ports;
+        }
+
         // Arduino DUE has a bootloader that is triggerable by performing a 1200bps connection then disconnection
         public static string PerformArduinoTouchReset(SerialPort port)
         {
@@ -234,8 +264,8 @@ namespace PeltevanLib.PeltevanSerial
             string cfg = null;
             DateTime requestStart = DateTime.Now;
 
-            // send request message and start subscribing to HDLC events
-            SendRequestMessage(0xD0);
+            // start subscribing to HDLC events, then send the request message, so that no reply
+            // packet comes before the handler
             // The local handler writes cfg from the event thread while the loop below spins on it.
             void handleHdlcFrameReady(object o, HDLCFrameReadyArgs e)
             {
@@ -246,6 +276,7 @@ namespace PeltevanLib.PeltevanSerial
                 cfg = parser.PushNewConfigPacket(pkt);
             }
             _hdlcService.HDLCFrameReady += handleHdlcFrameReady;
+            SendRequestMessage(0xD0);
 
             // wait for the parser to return a config string or timer to expire
             while (string.IsNullOrEmpty(cfg))
@@ -314,7 +345,7 @@ namespace PeltevanLib.PeltevanSerial
 
             switch ((TELDEMEX_Common.TELDEMEXMessageID)frame.MessageType)
             {
-                case TELDEMEX_Common.TELDEMEXMessageID.MID_SIGNAL_DATA:
+                case TELDEMEX_Common.TELDEMEXMessageID.MID_SIG_DATA:
                     // build the message into signal data object 
                     var signalDataMessage = new TELDEMEX_Common.HFSignalData(frame.Payload.ToArray());
                     var modelType = DevIdMessage.ModelID;
@@ -365,8 +396,6 @@ namespace PeltevanLib.PeltevanSerial
 
                     subscriber?.Invoke(this, new PeltevanMessageReceivedArgs(peltevanMsg, args));
 
-                    break;
-                case TELDEMEX_Common.TELDEMEXMessageID.MID_ERROR_RESPONSE:
                     break;
             }
         }
