@@ -235,13 +235,13 @@ namespace IxneNia
                     // and signals of any other unit get no hover.
                     switch (sigDef[key].Unit)
                     {
-                        case TELDEMEXUnit.UNIT_VOLT:
+                        case TELDEMEXUnit.VOLT:
                             axisToUse = AnalogAxis;
                             break;
-                        case TELDEMEXUnit.UNIT_TEMPERATURE:
+                        case TELDEMEXUnit.KELVIN:
                             axisToUse = TemperatureAxis;
                             break;
-                        case TELDEMEXUnit.UNIT_OHM:
+                        case TELDEMEXUnit.OHM:
                             axisToUse = ResistanceAxis;
                             break;
                         default:
@@ -311,7 +311,7 @@ namespace IxneNia
                     HoverCrosshair = LivePlot.Plot.Add.Crosshair(0, 0);
                     HoverCrosshair.IsVisible = false;
 
-                    HoverCrosshair.MarkerShape = MarkerShape.OpenCross;
+                    HoverCrosshair.MarkerShape = MarkerShape.Cross;
                     HoverCrosshair.MarkerLineWidth = 2;
                     HoverCrosshair.MarkerSize = 15;
                     HoverCrosshair.Axes.YAxis = axisToUse;
@@ -355,10 +355,10 @@ namespace IxneNia
             List<TELDEMEXSignalDefinition> table = new();
             switch (modId)
             {
-                case TELDEMEXModelID.TELDEMEX_30001:
+                case TELDEMEXModelID.MODID_TELDEMEX30001:
                     table = TELDEMEXCommonSignalDefinitions.TELDEMEX30001SignalTable;
                     break;
-                case TELDEMEXModelID.TELDEMEX_30002:
+                case TELDEMEXModelID.MODID_TELDEMEX30002:
                     table = TELDEMEXCommonSignalDefinitions.TELDEMEX30002SignalTable;
                     break;
                 default:
@@ -441,7 +441,7 @@ namespace IxneNia
 
                     // Convert yval from seletected units to kelvin for proper comparison between in-range and out-of-range for G1's
                     // Only do this when the unit is temperature
-                    if (sigDef[key].Unit == TELDEMEXUnit.UNIT_TEMPERATURE)
+                    if (sigDef[key].Unit == TELDEMEXUnit.KELVIN)
                     {
                         if (!TemperatureAxis.IsVisible)
                             TemperatureAxis.IsVisible = true;
@@ -470,13 +470,13 @@ namespace IxneNia
                 SignalXY newSignal = LivePlot.Plot.Add.SignalXY(x.ToArray(), y.ToArray());
 
                 // Decide which units should be affected
-                if (sigDef[key].Unit == TELDEMEXUnit.UNIT_VOLT)
+                if (sigDef[key].Unit == TELDEMEXUnit.VOLT)
                 {
                     if (!AnalogAxis.IsVisible)
                         AnalogAxis.IsVisible = true;
                     newSignal.Axes.YAxis = (LeftAxis)AnalogAxis;
                 }
-                else if (sigDef[key].Unit == TELDEMEXUnit.UNIT_OHM)
+                else if (sigDef[key].Unit == TELDEMEXUnit.OHM)
                 {
                     newSignal.Axes.YAxis = (LeftAxis)ResistanceAxis;
                     ResistanceAxis.IsVisible = true;
@@ -619,7 +619,7 @@ namespace IxneNia
                         double val = Signals[key].Data.Coordinates[i].Y;
 
                         // Only for kelvin/fahreneheit/celcius axis
-                        if (defList[key].Unit == TELDEMEXUnit.UNIT_TEMPERATURE)
+                        if (defList[key].Unit == TELDEMEXUnit.KELVIN)
                         {
                             // Figure out what the original unit was and uncovert it to a fundamental unit
                             double currentVal = PeltevanViewConfigUtils.ToKelvin(lastUnits, val);
@@ -629,9 +629,9 @@ namespace IxneNia
                         dl.Add(Signals[key].Data.Coordinates[i].X, val);
                     }
 
-                    if (defList[key].Unit == TELDEMEXUnit.UNIT_TEMPERATURE)
+                    if (defList[key].Unit == TELDEMEXUnit.KELVIN)
                         dl.Axes.YAxis = (LeftAxis)TemperatureAxis;
-                    else if (defList[key].Unit == TELDEMEXUnit.UNIT_OHM)
+                    else if (defList[key].Unit == TELDEMEXUnit.OHM)
                         dl.Axes.YAxis = (LeftAxis)ResistanceAxis;
                     else
                         dl.Axes.YAxis = (LeftAxis)AnalogAxis;
@@ -663,7 +663,7 @@ namespace IxneNia
                     {
                         double newVal = y[i];
 
-                        if (defList[key].Unit == TELDEMEXUnit.UNIT_TEMPERATURE)
+                        if (defList[key].Unit == TELDEMEXUnit.KELVIN)
                         {
                             double currentVal = PeltevanViewConfigUtils.ToKelvin(lastUnits, y[i]);
                             newVal = GetValueInUnits(currentVal);
@@ -680,9 +680,9 @@ namespace IxneNia
 
                     SignalXY newPlot = LivePlot.Plot.Add.SignalXY(x.ToArray(), y.ToArray());
 
-                    if (defList[key].Unit == TELDEMEXUnit.UNIT_TEMPERATURE)
+                    if (defList[key].Unit == TELDEMEXUnit.KELVIN)
                         newPlot.Axes.YAxis = (LeftAxis)TemperatureAxis;
-                    else if (defList[key].Unit == TELDEMEXUnit.UNIT_OHM)
+                    else if (defList[key].Unit == TELDEMEXUnit.OHM)
                         newPlot.Axes.YAxis = (LeftAxis)ResistanceAxis;
                     else
                         newPlot.Axes.YAxis = (LeftAxis)AnalogAxis;
@@ -725,7 +725,7 @@ namespace IxneNia
             List<TELDEMEXSignalDefinition> defList = TELDEMEXCommon.GetDefTableFromModId(modId);
 
             double value = d.Value;
-            if (defList[d.ID].Unit == TELDEMEXUnit.UNIT_TEMPERATURE)
+            if (defList[d.ID].Unit == TELDEMEXUnit.KELVIN)
             {
                 if (!TemperatureAxis.IsVisible)
                     TemperatureAxis.IsVisible = true;
@@ -746,13 +746,13 @@ namespace IxneNia
                 DataLogger logger = LivePlot.Plot.Add.DataLogger();
                 LeftAxis axisToUse;
 
-                if (defList[d.ID].Unit == TELDEMEXUnit.UNIT_VOLT)
+                if (defList[d.ID].Unit == TELDEMEXUnit.VOLT)
                 {
                     if (!AnalogAxis.IsVisible)
                         AnalogAxis.IsVisible = true;
                     axisToUse = (LeftAxis)AnalogAxis;
                 }
-                else if (defList[d.ID].Unit == TELDEMEXUnit.UNIT_OHM)
+                else if (defList[d.ID].Unit == TELDEMEXUnit.OHM)
                 {
                     axisToUse = (LeftAxis)ResistanceAxis;
                     ResistanceAxis.IsVisible = true;

@@ -1,6 +1,5 @@
 using PeltevanLib;
 using PeltevanLib.PeltevanSerial;
-using PeltevanLib.PeltevanState;
 using IxneNia.Models;
 using System.Windows;
 using IxneNia.Views;

@@ -21,8 +21,8 @@ namespace IxneNia.Data
         public static SignalUserConfig GetDefaultTCConfig(int index)
         {
             // The name follows the same "TC Chan {index}" form as GetChannelName. TCType defaults
-            // to None.
-            return new TCUserConfig($"TC Chan {index}", TCType.None, FilterFrequency.F60Hz, SampleAverage.Single, ConversionMode.Continuous, true);
+            // to K.
+            return new TCUserConfig($"TC Chan {index}", TCType.K, FilterFrequency.NOTCH_60HZ, SampleAverage.AVERAGE_1, ConversionMode.AUTO, true);
         }
 
         public static List<SignalUserConfig> GetDefaultRTDConfigs(int numChannels)
@@ -59,8 +59,8 @@ namespace IxneNia.Data
 
         public static SignalUserConfig GetDefaultRTDConfig(int index)
         {
-            // Defaults to a PT100_3919 sensor with 4-wire connection, enabled.
-            return new RTDUserConfig($"RTD Chan {index}", RTDType.PT100_3919, RTDWireType.Wire4, true);
+            // Defaults to a PT100 sensor with 4-wire connection, enabled.
+            return new RTDUserConfig($"RTD Chan {index}", RTDType.PT100, RTDWireType.FOUR, true);
         }
     }
 }

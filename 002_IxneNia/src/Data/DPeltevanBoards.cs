@@ -12,19 +12,19 @@ namespace IxneNia.Data
         /// </summary>
         public static List<PeltevanBoardView> PeltevanControllers = new List<PeltevanBoardView>()
         {
-            new PeltevanBoardView("TELDEMEX-30001", 4, PeltevanBoardType.PELTEVAN_CONTROLLER, PeltevanChanType.PELTEVAN_TC, TELDEMEXModelID.TELDEMEX_30001),
-            new PeltevanBoardView("TELDEMEX-30002", 4, PeltevanBoardType.PELTEVAN_CONTROLLER, PeltevanChanType.PELTEVAN_RTD, TELDEMEXModelID.TELDEMEX_30002)
+            new PeltevanBoardView("TELDEMEX-30001", 4, PeltevanBoardType.PELTEVAN_CONTROLLER, PeltevanChanType.TC, TELDEMEXModelID.MODID_TELDEMEX30001),
+            new PeltevanBoardView("TELDEMEX-30002", 4, PeltevanBoardType.PELTEVAN_CONTROLLER, PeltevanChanType.RTD, TELDEMEXModelID.MODID_TELDEMEX30002)
         };
 
         /// <summary>
         /// The "None" entry has 0 channels and type PELTEVAN_NONE, so choosing no shield adds no
-        /// channels. All shields share TELDEMEXModelID.NONE.
+        /// channels. All shields share TELDEMEXModelID.MODID_NONE.
         /// </summary>
         public static List<PeltevanBoardView> PeltevanShields = new List<PeltevanBoardView>()
         {
-            new PeltevanBoardView("None", 0, PeltevanBoardType.PELTEVAN_NONE, PeltevanChanType.PELTEVAN_NONE, TELDEMEXModelID.NONE),
-            new PeltevanBoardView("TELDEMEX-30012", 4, PeltevanBoardType.PELTEVAN_SHIELD, PeltevanChanType.PELTEVAN_TC, TELDEMEXModelID.NONE),
-            new PeltevanBoardView("TELDEMEX-30203", 4, PeltevanBoardType.PELTEVAN_SHIELD, PeltevanChanType.PELTEVAN_RTD, TELDEMEXModelID.NONE)
+            new PeltevanBoardView("None", 0, PeltevanBoardType.PELTEVAN_NONE, PeltevanChanType.NONE, TELDEMEXModelID.MODID_NONE),
+            new PeltevanBoardView("TELDEMEX-30012", 4, PeltevanBoardType.PELTEVAN_SHIELD, PeltevanChanType.TC, TELDEMEXModelID.MODID_NONE),
+            new PeltevanBoardView("TELDEMEX-30203", 4, PeltevanBoardType.PELTEVAN_SHIELD, PeltevanChanType.RTD, TELDEMEXModelID.MODID_NONE)
         };
     }
 }

@@ -23,13 +23,13 @@ namespace IxneNia.DataTemplates
 
             switch (type)
             {
-                case PeltevanChanType.PELTEVAN_TC:
+                case PeltevanChanType.TC:
                     return TC;
-                case PeltevanChanType.PELTEVAN_RTD:
+                case PeltevanChanType.RTD:
                     return RTD;
-                case PeltevanChanType.PELTEVAN_AN:
+                case PeltevanChanType.AN:
                     return AN;
-                case PeltevanChanType.PELTEVAN_NONE:
+                case PeltevanChanType.NONE:
                 // An unknown channel type falls back to the None template.
                 default:
                     return None;

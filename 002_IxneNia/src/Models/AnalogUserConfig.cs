@@ -7,7 +7,7 @@ namespace IxneNia.Models
         /// <summary>
         /// The isNone argument becomes IsEnabled in the base class.
         /// </summary>
-        public AnalogUserConfig(string name, bool anEnabled, bool isNone) : base(name, PeltevanChanType.PELTEVAN_AN, isNone)
+        public AnalogUserConfig(string name, bool anEnabled, bool isNone) : base(name, PeltevanChanType.AN, isNone)
         {
             AnalogEnabled = anEnabled;
         }

@@ -13,7 +13,7 @@ namespace IxneNia.Models
     }
 
     /// <summary>
-    /// Static description of a board model. Shields use TELDEMEXModelID.NONE, so ModelID tells
+    /// Static description of a board model. Shields use TELDEMEXModelID.MODID_NONE, so ModelID tells
     /// controllers apart but not shields.
     /// </summary>
     public class PeltevanBoardView

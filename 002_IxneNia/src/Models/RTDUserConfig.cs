@@ -11,7 +11,7 @@ namespace IxneNia.Models
         /// <summary>
         /// ChannelType is always RTD for this class.
         /// </summary>
-        public RTDUserConfig(string name, RTDType rTDType, RTDWireType rTDWireType, bool enabled) : base(name, PeltevanChanType.PELTEVAN_RTD, enabled)
+        public RTDUserConfig(string name, RTDType rTDType, RTDWireType rTDWireType, bool enabled) : base(name, PeltevanChanType.RTD, enabled)
         {
             RTDType = rTDType;
             RTDWireType = rTDWireType;
@@ -20,7 +20,7 @@ namespace IxneNia.Models
         /// <summary>
         /// Copies RTDType and WireType from the RTDConfig; enabled comes in separately.
         /// </summary>
-        public RTDUserConfig(string name, RTDConfig rtdCfg, bool enabled) : base(name, PeltevanChanType.PELTEVAN_RTD, enabled)
+        public RTDUserConfig(string name, RTDConfig rtdCfg, bool enabled) : base(name, PeltevanChanType.RTD, enabled)
         {
             RTDType = rtdCfg.RTDType;
             RTDWireType = rtdCfg.WireType;

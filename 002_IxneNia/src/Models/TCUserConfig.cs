@@ -13,7 +13,7 @@ namespace IxneNia.Models
         /// <summary>
         /// ChannelType is always TC for this class.
         /// </summary>
-        public TCUserConfig(string name, TCType type, FilterFrequency filtFreq, SampleAverage averageMode, ConversionMode conversionMode, bool enabled) : base(name, PeltevanChanType.PELTEVAN_TC, enabled)
+        public TCUserConfig(string name, TCType type, FilterFrequency filtFreq, SampleAverage averageMode, ConversionMode conversionMode, bool enabled) : base(name, PeltevanChanType.TC, enabled)
         {
             TCType = type;
             FilterFrequency = filtFreq;
@@ -24,7 +24,7 @@ namespace IxneNia.Models
         /// <summary>
         /// Maps TCConfig's FiltFreq, Average and ConvMode onto this class's property names.
         /// </summary>
-        public TCUserConfig(string name, TCConfig tcCfg, bool enabled) : base(name, PeltevanChanType.PELTEVAN_TC, enabled)
+        public TCUserConfig(string name, TCConfig tcCfg, bool enabled) : base(name, PeltevanChanType.TC, enabled)
         {
             TCType = tcCfg.TCType;
             FilterFrequency = tcCfg.FiltFreq;

@@ -1,5 +1,4 @@
 using IxneNia.Utilities;
-using ScottPlot.Interactivity.UserInputProcessing;
 using TELDEMEX_Common;
 
 namespace IxneNia.Plotting

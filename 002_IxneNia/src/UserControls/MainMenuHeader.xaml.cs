@@ -14,7 +14,7 @@ namespace IxneNia.UserControls
             // XAML bindings resolve against this control's own properties.
             DataContext = this;
             // Default image and text apply until a user of the control sets them.
-            ImageUri = "pack://application:,,,/PeltevanConfigure;component/Images/fallback_image.png";
+            ImageUri = "pack://application:,,,/IxneNia;component/Images/fallback_image.png";
             HeaderText = "Menu Header";
         }
     }

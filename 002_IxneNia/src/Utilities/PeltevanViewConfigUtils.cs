@@ -2,7 +2,6 @@ using IxneNia.Models;
 using PeltevanLib;
 using PeltevanLib.PeltevanSerial;
 using PeltevanLib.PeltevanConfigure;
-using PeltevanLib.PeltevanState;
 using static IxneNia.Constants.DevConfig;
 using System.Reflection.Metadata;
 using IxneNia.Data;
@@ -28,13 +27,13 @@ namespace IxneNia.Utilities
                 foreach (PeltevanPort port in ports)
                 {
                     // show ports that have Peltevans connected to them
-                    if (port.ThermalType == PeltevanChanType.PELTEVAN_TC)
+                    if (port.ThermalType == PeltevanChanType.TC)
                     {
                         // A new PeltevanPort is built from the scanned port's name and type rather
                         // than reusing the scanned object.
                         ret.Add(new DisplayPeltevanPort($"Peltevan TC ({port.PortName})", new PeltevanPort(port.PortName, port.ThermalType)));
                     }
-                    else if (port.ThermalType == PeltevanChanType.PELTEVAN_RTD)
+                    else if (port.ThermalType == PeltevanChanType.RTD)
                     {
                         ret.Add(new DisplayPeltevanPort($"Peltevan RTD ({port.PortName})", new PeltevanPort(port.PortName, port.ThermalType)));
                     }
@@ -60,13 +59,13 @@ namespace IxneNia.Utilities
         {
             switch (chanType)
             {
-                case PeltevanChanType.PELTEVAN_TC:
+                case PeltevanChanType.TC:
                     return $"TC Chan {index}";
-                case PeltevanChanType.PELTEVAN_RTD:
+                case PeltevanChanType.RTD:
                     return $"RTD Chan {index}";
-                case PeltevanChanType.PELTEVAN_AN:
+                case PeltevanChanType.AN:
                     return $"Analog Chan {index}";
-                case PeltevanChanType.PELTEVAN_NONE:
+                case PeltevanChanType.NONE:
                     return $"None {index}";
                 default:
                     // Any type outside the four listed throws instead of returning a name.
@@ -81,8 +80,8 @@ namespace IxneNia.Utilities
             // included, throws.
             switch (modId)
             {
-                case TELDEMEXModelID.TELDEMEX_30001:
-                case TELDEMEXModelID.TELDEMEX_30002:
+                case TELDEMEXModelID.MODID_TELDEMEX30001:
+                case TELDEMEXModelID.MODID_TELDEMEX30002:
                     return PeltevanBoardType.PELTEVAN_CONTROLLER;
             }
 

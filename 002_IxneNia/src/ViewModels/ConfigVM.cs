@@ -300,10 +300,10 @@ namespace IxneNia.ViewModels
             // matching the two model ids.
             switch (id)
             {
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30001:
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30001:
                     SelectedController = DPeltevanBoards.PeltevanControllers[0];
                     break;
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30002:
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30002:
                     SelectedController = DPeltevanBoards.PeltevanControllers[1];
                     break;
                 default:
@@ -341,13 +341,13 @@ namespace IxneNia.ViewModels
             // thermal channels shows no editor rows.
             switch (b.ThermalType)
             {
-                case PeltevanChanType.PELTEVAN_TC:
+                case PeltevanChanType.TC:
                     newList = DDefaultConfigs.GetDefaultTCConfigs(b.NumChannels);
                     break;
-                case PeltevanChanType.PELTEVAN_RTD:
+                case PeltevanChanType.RTD:
                     newList = DDefaultConfigs.GetDefaultRTDConfigs(b.NumChannels);
                     break;
-                case PeltevanChanType.PELTEVAN_NONE:
+                case PeltevanChanType.NONE:
                     break;
                 default:
                     break;
@@ -420,16 +420,16 @@ namespace IxneNia.ViewModels
 
             switch (userConfig.ChannelType)
             {
-                case PeltevanChanType.PELTEVAN_TC:
+                case PeltevanChanType.TC:
                     TCUserConfig tmpTC = (TCUserConfig)userConfig;
                     return new TCConfig(tmpTC.TCType, tmpTC.FilterFrequency, tmpTC.AverageMode, tmpTC.ConversionMode, SampleRate);
-                case PeltevanChanType.PELTEVAN_RTD:
+                case PeltevanChanType.RTD:
                     RTDUserConfig tmpRTD = (RTDUserConfig)userConfig;
                     return new RTDConfig(tmpRTD.RTDType, tmpRTD.RTDWireType, SampleRate);
-                case PeltevanChanType.PELTEVAN_ANALOG:
+                case PeltevanChanType.AN:
                     AnalogUserConfig tmpAnalog = (AnalogUserConfig)userConfig;
                     return new AnalogConfig(SampleRate, tmpAnalog.AnalogEnabled);
-                case PeltevanChanType.PELTEVAN_NONE:
+                case PeltevanChanType.NONE:
                 default:
                     throw new ArgumentException("Passed invalid user config");
             }
@@ -446,7 +446,7 @@ namespace IxneNia.ViewModels
         public SignalUserConfig GeneratorToUserType(IChannelConfig genConfig, int index, PeltevanChanType viewChanType)
         {
             bool isConfigChannel = true;
-            if (genConfig.Type == PeltevanChanType.PELTEVAN_NONE)
+            if (genConfig.Type == PeltevanChanType.NONE)
             {
                 isConfigChannel = false;
             }
@@ -460,18 +460,18 @@ namespace IxneNia.ViewModels
 
             switch (viewChanType)
             {
-                case PeltevanChanType.PELTEVAN_TC:
+                case PeltevanChanType.TC:
                     // Disabled channels still need a concrete TC config for the editor, so
                     // defaults are built with the current rate and the user config is marked not
                     // enabled.
-                    TCConfig tcCfg = isConfigChannel ? (TCConfig)genConfig : new TCConfig(TCType.K, FilterFrequency.HZ_60, SampleAverage.AVG_1, ConversionMode.AUTO, sampleRate);
+                    TCConfig tcCfg = isConfigChannel ? (TCConfig)genConfig : new TCConfig(TCType.K, FilterFrequency.NOTCH_60HZ, SampleAverage.AVERAGE_1, ConversionMode.AUTO, sampleRate);
                     // Thermal names are numbered from the first thermal slot; index 6 gives name
                     // number 0, index 13 gives 7.
                     return new TCUserConfig(PeltevanViewConfigUtils.GetChannelName(viewChanType, index - 6), tcCfg, isConfigChannel);
-                case PeltevanChanType.PELTEVAN_RTD:
+                case PeltevanChanType.RTD:
                     RTDConfig rtdCfg = isConfigChannel ? (RTDConfig)genConfig : new RTDConfig(RTDType.PT100, RTDWireType.THREE, sampleRate);
                     return new RTDUserConfig(PeltevanViewConfigUtils.GetChannelName(viewChanType, index - 6), rtdCfg, isConfigChannel);
-                case PeltevanChanType.PELTEVAN_ANALOG:
+                case PeltevanChanType.AN:
                     // The analog branch always casts, so an analog slot read back as NONE throws
                     // an invalid cast here.
                     AnalogConfig analogCfg = ((AnalogConfig)genConfig);
@@ -504,11 +504,11 @@ namespace IxneNia.ViewModels
             
             switch (id)
             {
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30001:
-                    controllerType = PeltevanChanType.PELTEVAN_TC;
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30001:
+                    controllerType = PeltevanChanType.TC;
                     break;
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30002:
-                    controllerType = PeltevanChanType.PELTEVAN_RTD;
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30002:
+                    controllerType = PeltevanChanType.RTD;
                     break;
                 default:
                     throw new NotSupportedException("Peltevan Hub only supports TELDEMEX-30001 and TELDEMEX-30002 controllers");
@@ -524,13 +524,13 @@ namespace IxneNia.ViewModels
                 // index exception here rather than an argument exception.
                 for (int i = 10; i < 14; i++)
                 {
-                    if (genCfgs[i].Type == PeltevanChanType.PELTEVAN_TC)
+                    if (genCfgs[i].Type == PeltevanChanType.TC)
                     {
                         // The flag is never cleared, so this only records whether any shield slot
                         // was TC.
                         shieldTCDetected |= isCfgChannel;
                     }
-                    else if (genCfgs[i].Type == PeltevanChanType.PELTEVAN_RTD)
+                    else if (genCfgs[i].Type == PeltevanChanType.RTD)
                     {
                         shieldRTDDetected |= isCfgChannel;
                     }
@@ -551,11 +551,11 @@ namespace IxneNia.ViewModels
 
                 if (shieldTCDetected)
                 {
-                    shieldType = PeltevanChanType.PELTEVAN_TC;
+                    shieldType = PeltevanChanType.TC;
                 }
                 else
                 {
-                    shieldType = PeltevanChanType.PELTEVAN_RTD;
+                    shieldType = PeltevanChanType.RTD;
                 }
             }
 
@@ -565,7 +565,7 @@ namespace IxneNia.ViewModels
             {
                 if (i < 6)
                 {
-                    configs.Add(GeneratorToUserType(genCfgs[i], i, PeltevanChanType.PELTEVAN_ANALOG));
+                    configs.Add(GeneratorToUserType(genCfgs[i], i, PeltevanChanType.AN));
                 }
                 else if (i < 10)
                 {
@@ -764,17 +764,17 @@ namespace IxneNia.ViewModels
                 // guarantees all four share one thermal type.
                 switch (shieldConfigs[0].ChannelType)
                 {
-                    case PeltevanChanType.PELTEVAN_TC:
+                    case PeltevanChanType.TC:
                         selectedShield = DPeltevanBoards.PeltevanShields[1];
                         break;
-                    case PeltevanChanType.PELTEVAN_RTD:
+                    case PeltevanChanType.RTD:
                         selectedShield = DPeltevanBoards.PeltevanShields[2];
                         break;
-                    case PeltevanChanType.PELTEVAN_NONE:
+                    case PeltevanChanType.NONE:
                         selectedShield = DPeltevanBoards.PeltevanShields[0];
                         break;
-                    case PeltevanChanType.PELTEVAN_ANALOG:
-                    case PeltevanChanType.PELTEVAN_CHANNEL_TYPE_MAX:
+                    case PeltevanChanType.AN:
+                    case PeltevanChanType.NUM_TYPES:
                     default:
                         throw new ArgumentException("Invalid channel type for shield");
                 }
@@ -791,33 +791,33 @@ namespace IxneNia.ViewModels
 
                 switch (shieldConfigs[0].ChannelType)
                 {
-                    case PeltevanChanType.PELTEVAN_TC:
+                    case PeltevanChanType.TC:
                         selectedShield = DPeltevanBoards.PeltevanShields[1];
                         break;
-                    case PeltevanChanType.PELTEVAN_RTD:
+                    case PeltevanChanType.RTD:
                         selectedShield = DPeltevanBoards.PeltevanShields[2];
                         break;
-                    case PeltevanChanType.PELTEVAN_NONE:
+                    case PeltevanChanType.NONE:
                         selectedShield = DPeltevanBoards.PeltevanShields[0];
                         break;
-                    case PeltevanChanType.PELTEVAN_ANALOG:
-                    case PeltevanChanType.PELTEVAN_CHANNEL_TYPE_MAX:
+                    case PeltevanChanType.AN:
+                    case PeltevanChanType.NUM_TYPES:
                     default:
                         throw new ArgumentException("Invalid channel type for shield");
                 }
                 switch (auxShieldConfigs[0].ChannelType)
                 {
-                    case PeltevanChanType.PELTEVAN_TC:
+                    case PeltevanChanType.TC:
                         selectedAuxShield = DPeltevanBoards.PeltevanShields[1];
                         break;
-                    case PeltevanChanType.PELTEVAN_RTD:
+                    case PeltevanChanType.RTD:
                         selectedAuxShield = DPeltevanBoards.PeltevanShields[2];
                         break;
-                    case PeltevanChanType.PELTEVAN_NONE:
+                    case PeltevanChanType.NONE:
                         selectedAuxShield = DPeltevanBoards.PeltevanShields[0];
                         break;
-                    case PeltevanChanType.PELTEVAN_ANALOG:
-                    case PeltevanChanType.PELTEVAN_CHANNEL_TYPE_MAX:
+                    case PeltevanChanType.AN:
+                    case PeltevanChanType.NUM_TYPES:
                     default:
                         throw new ArgumentException("Invalid channel type for shield");
                 }
@@ -880,14 +880,14 @@ namespace IxneNia.ViewModels
             // channels about to be loaded from the device.
             switch (info.ModId)
             {
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30001:
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30001:
                     selectedController = DPeltevanBoards.PeltevanControllers[0];
                     break;
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30002:
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30002:
                     selectedController = DPeltevanBoards.PeltevanControllers[1];
                     break;
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX02:
-                case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX02_07:
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_CTRL:
+                case TELDEMEX_Common.TELDEMEXModelID.MODID_MI8:
                     throw new NotSupportedException("Connected device is not supported");
                 default:
                     throw new ArgumentException("Invalid model ID");
@@ -907,14 +907,14 @@ namespace IxneNia.ViewModels
                     // four controller channels of the board's own thermal type, at 1000 ms.
                     switch (info.ModId)
                     {
-                        case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30001:
+                        case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30001:
                             defaultCfg = "SRATE:1000,TYPE:VBATT\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\n";
                             break;
-                        case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX30002:
+                        case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30002:
                             defaultCfg = "SRATE:1000,TYPE:VBATT\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\n";
                             break;
-                        case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX02:
-                        case TELDEMEX_Common.TELDEMEXModelID.TELDEMEX02_07:
+                        case TELDEMEX_Common.TELDEMEXModelID.MODID_CTRL:
+                        case TELDEMEX_Common.TELDEMEXModelID.MODID_MI8:
                         default:
                             throw new Exception($"Only Peltevan products supported, not {info.ModId}");
                     }
@@ -991,7 +991,7 @@ namespace IxneNia.ViewModels
 
             Action<SignalUserConfig, ObservableCollection<SignalUserConfig>> listFillHelper = (SignalUserConfig @as, ObservableCollection<SignalUserConfig> collection) =>
             {
-                if (@as.ChannelType == PeltevanChanType.PELTEVAN_TC)
+                if (@as.ChannelType == PeltevanChanType.TC)
                 {
                     TCUserConfig cfg = (TCUserConfig)@as;
                     // Every board group holds exactly four thermal channels, so the loop is fixed
@@ -1032,7 +1032,7 @@ namespace IxneNia.ViewModels
 
             switch (from.ChannelType)
             {
-                case PeltevanChanType.PELTEVAN_TC:
+                case PeltevanChanType.TC:
                     TCUserConfig fromTC = (TCUserConfig)from;
                     TCUserConfig toTC = (TCUserConfig)to;
                     toTC.TCType = fromTC.TCType;
@@ -1041,16 +1041,16 @@ namespace IxneNia.ViewModels
                     toTC.ConversionMode = fromTC.ConversionMode;
                     saveHelper(toTC);
                     break;
-                case PeltevanChanType.PELTEVAN_RTD:
+                case PeltevanChanType.RTD:
                     RTDUserConfig fromRTD = (RTDUserConfig)from;
                     RTDUserConfig toRTD = (RTDUserConfig)to;
                     toRTD.RTDType = fromRTD.RTDType;
                     toRTD.RTDWireType = fromRTD.RTDWireType;
                     saveHelper(toRTD);
                     break;
-                case PeltevanChanType.PELTEVAN_NONE:
-                case PeltevanChanType.PELTEVAN_ANALOG:
-                case PeltevanChanType.PELTEVAN_CHANNEL_TYPE_MAX:
+                case PeltevanChanType.NONE:
+                case PeltevanChanType.AN:
+                case PeltevanChanType.NUM_TYPES:
                 default:
                     throw new ArgumentException("Invalid config type passed to apply all command");
             }

@@ -80,16 +80,16 @@ namespace IxneNia.ViewModels
         /// </summary>
         private void UpdateFirmwareFromBoard()
         {
-            if (SelectedPort.Port.ThermalType == PeltevanChanType.PELTEVAN_UNKNOWN)
+            if (SelectedPort.Port.ThermalType == PeltevanChanType.NONE)
             {
                 FirmwareEnabled = true;
             }
-            else if (SelectedPort.Port.ThermalType == PeltevanChanType.PELTEVAN_TELDEMEX30001)
+            else if (SelectedPort.Port.ThermalType == PeltevanChanType.TC)
             {
                 SelectedBoard = TELDEMEX30001Board;
                 FirmwareEnabled = false;
             }
-            else if (SelectedPort.Port.ThermalType == PeltevanChanType.PELTEVAN_TELDEMEX30002)
+            else if (SelectedPort.Port.ThermalType == PeltevanChanType.RTD)
             {
                 SelectedBoard = TELDEMEX30002Board;
                 FirmwareEnabled = false;
@@ -124,7 +124,7 @@ namespace IxneNia.ViewModels
             selectedBoard = TELDEMEX30002Board;
             // Placeholder port with an empty name keeps selectedPort non-null when no ports are
             // found. The flash command ignores empty names.
-            selectedPort = new DisplayPeltevanPort("", new PeltevanLib.PeltevanSerial.PeltevanPort("", PeltevanChanType.PELTEVAN_UNKNOWN));
+            selectedPort = new DisplayPeltevanPort("", new PeltevanLib.PeltevanSerial.PeltevanPort("", PeltevanChanType.NONE));
             availablePorts = [];
             var ports = PeltevanViewConfigUtils.GetPorts();
             if (ports.Count > 0)

@@ -191,7 +191,7 @@ namespace IxneNia.ViewModels
 
                     // Only signals defined in Kelvin are converted. For K and any other unit the
                     // value is kept as received.
-                    if (teldemexDefTable[signal.TELDEMEXSignalDefIndex].Unit == TELDEMEXUnit.K)
+                    if (teldemexDefTable[signal.TELDEMEXSignalDefIndex].Unit == TELDEMEXUnit.KELVIN)
                     {
                         switch (unit)
                         {
