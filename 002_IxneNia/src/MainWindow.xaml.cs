@@ -697,7 +697,7 @@ namespace IxneNia
 
             SetAxisLabelUnits(TempUnits);
             // Fixes the temperature header
-            ((IxneNia.ViewModels.MonitorVM)DataContext).UpdateUnits(lastUnits, TempUnits);
+            ((IxneNia.ViewModels.MonitorVM)DataContext).UpdateUnits(modId, lastUnits, TempUnits);
 
 
             // Live data only expands the Y range so existing limits are not lost. Analysis refits

@@ -82,15 +82,16 @@ namespace IxneNia.ViewModels
 
         public List<SignalValue> SignalValues { get { return GetSortedSignalValues(); } }
         /// <summary>
-        /// Converts every stored value except index 0 from lastUnits to newUnits through Kelvin.
-        /// Example: 32 F becomes 273.15 K, then 0 C. Values that are not temperatures also go
-        /// through this conversion, so lastUnits must match the units the values are actually in.
+        /// Converts the stored values of the signals defined in Kelvin on that model from
+        /// lastUnits to newUnits through Kelvin. Example: 32 F becomes 273.15 K, then 0 C. Volts
+        /// and ohms stay as they are.
         /// </summary>
-        public void UpdateUnits(PlotTempUnits lastUnits, PlotTempUnits newUnits)
+        public void UpdateUnits(TELDEMEXModelID modId, PlotTempUnits lastUnits, PlotTempUnits newUnits)
         {
+            var teldemexDefTable = TELDEMEXCommon.GetDefTableFromModId(modId);
             foreach( var index in _signalValues.Keys)
             {
-                if ( index == 0) { continue; }
+                if (teldemexDefTable[index].Unit != TELDEMEXUnit.KELVIN) { continue; }
                 var currentValF = _signalValues[index].SigVal;
                 var k = PeltevanViewConfigUtils.ToKelvin(lastUnits, currentValF);
                 switch (newUnits)
