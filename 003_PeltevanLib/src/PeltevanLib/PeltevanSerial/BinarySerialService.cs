@@ -43,6 +43,8 @@ namespace PeltevanLib.PeltevanSerial
         //Buffer used by the async read callback
         private byte[] _rxArray = new byte[2048];
         private bool _shouldRx = true;
+        // The stream of the current opening of the port.
+        private Stream? _rxStream;
 
 
 
@@ -83,6 +85,7 @@ namespace PeltevanLib.PeltevanSerial
                 _serialPort.Open();
 
                 _shouldRx = true;
+                _rxStream = _serialPort.BaseStream;
                 StartReadSerialData();
             }
         }
@@ -137,7 +140,7 @@ namespace PeltevanLib.PeltevanSerial
             Stream stream = _serialPort.BaseStream;
             stream.BeginRead(_rxArray, 0, _rxArray.Length, (IAsyncResult ar) => {
 
-                bool sameOpening() => _shouldRx && _serialPort.IsOpen && stream == _serialPort.BaseStream;
+                bool sameOpening() => _shouldRx && stream == _rxStream;
                 try {
                     int actualLength = stream.EndRead(ar);
                     byte[] received = new byte[actualLength];
