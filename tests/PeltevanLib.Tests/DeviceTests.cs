@@ -1,4 +1,3 @@
-using IxneNia.Services;
 using PeltevanLib;
 using PeltevanLib.Constnats;
 using PeltevanLib.PeltevanConfigure;
