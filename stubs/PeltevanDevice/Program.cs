@@ -1,7 +1,9 @@
 // Stand-in for a Peltevan board (TELDEMEX-30001 or TELDEMEX-30002), which these machines don't
 // have. It opens a serial port by path and answers as a board would: device ID, config read and
 // write, and signal data at the rate of its config. It frames and lays out its messages with the
-// project's own classes. Usage: PeltevanDevice PORT, with PELTEVAN_MODEL=30001 (default) or 30002.
+// project's own classes. A written config that PeltevanConfig.ParseConfigs refuses is not taken:
+// the board keeps the config it has. Usage: PeltevanDevice PORT, with PELTEVAN_MODEL=30001
+// (default) or 30002.
 using OBNONIX.HDLC;
 using PeltevanLib;
 using PeltevanLib.Constnats;
@@ -82,13 +84,15 @@ namespace PeltevanDevice
                     string? written = _configParser.PushNewConfigPacket(new ConfigMessagePacket(payload));
                     if (written != null)
                     {
+                        PeltevanConfig.ParseConfigs(written);
                         _config = written;
                         _configParser = new ConfigParser(PeltevanSerialConstants.ConfigFrameTimeout);
                     }
                 }
                 catch (Exception)
                 {
-                    // A packet of another write, or one that came too late, starts the write anew.
+                    // A packet of another write, one that came too late, or a written config that
+                    // does not parse starts the write anew.
                     _configParser = new ConfigParser(PeltevanSerialConstants.ConfigFrameTimeout);
                 }
             }

@@ -103,6 +103,23 @@ namespace PeltevanLib.Tests
         }
 
         [Fact]
+        public void MalformedConfigIsRefusedAndTheBoardKeepsItsConfig()
+        {
+            var peltevan = ConnectWithDefaultConfig();
+            int received = 0;
+            peltevan.OnNewData += (o, e) => Interlocked.Increment(ref received);
+
+            Assert.False(peltevan.SetConfig("SRATE:100,TYPE:XX\n"));
+
+            Assert.Equal(DefaultPeltevanConfigs.TELDEMEX30001DefaultConfig, peltevan.GetConfigString());
+            peltevan.StartLogging();
+            Thread.Sleep(2000);
+            peltevan.StopLogging();
+            Assert.True(received > 0);
+            peltevan.Disconnect();
+        }
+
+        [Fact]
         public void LoggingRaisesDecodedSignalsAndSavesThemToCSV()
         {
             var peltevan = ConnectWithDefaultConfig();
