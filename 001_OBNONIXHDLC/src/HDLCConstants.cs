@@ -10,7 +10,7 @@ namespace OBNONIX.HDLC
         public static byte ESCAPE_FLAG = 0x7D;
         /// <summary>
         /// Start flag, address, message type and length byte come before the payload, so the length
-        /// byte sits at index 3.
+        /// byte sits at index 3 when none of them is escaped.
         /// </summary>
         public static int FRAME_HEADER_LEN = 4;
         /// <summary>

@@ -42,8 +42,9 @@ namespace OBNONIX.HDLC
             PackByteIntoFrameNoEscape(frame, HDLCConstants.START_FLAG);
             PackByteIntoFrame(frame, address);
             PackByteIntoFrame(frame, msgType);
-            // Placeholder for the length byte. It is overwritten once the escaped payload size is
-            // known.
+            // Placeholder for the length byte. It is replaced once the escaped payload size is
+            // known. The address or message type may have been escaped, so it is found by index.
+            int lengthIndex = frame.Count;
             PackByteIntoFrame(frame, 0); //+-Payload.Length
 
             foreach (byte payloadByte in payload)
@@ -52,9 +53,13 @@ namespace OBNONIX.HDLC
             }
             // The length counts payload bytes as sent, after escaping. For example, a payload of
             // 0x01 0x7E becomes 0x01 0x7D 0x5E, so the length is 3.
-            int payloadLength = frame.Count - HDLCConstants.FRAME_HEADER_LEN;
-            // The cast keeps only the low 8 bits of the escaped length.
-            frame[3] = (byte)payloadLength; //+-Payload.Length
+            int payloadLength = frame.Count - lengthIndex - 1;
+            // The cast keeps only the low 8 bits of the escaped length. A length equal to a flag
+            // value is escaped like any other byte.
+            List<byte> lengthBytes = new List<byte>();
+            PackByteIntoFrame(lengthBytes, (byte)payloadLength);
+            frame.RemoveAt(lengthIndex);
+            frame.InsertRange(lengthIndex, lengthBytes); //+-Payload.Length
 
             // An empty payload has no checksum bytes. The parser mirrors this by jumping straight
             // to EndFlag.
@@ -65,7 +70,7 @@ namespace OBNONIX.HDLC
                 // values.
                 for (int currPayloadByte = 0; currPayloadByte < payloadLength; currPayloadByte++)
                 {
-                    checksum += frame[HDLCConstants.FRAME_HEADER_LEN + currPayloadByte];
+                    checksum += frame[frame.Count - payloadLength + currPayloadByte];
                 }
                 // Low byte first, matching Checksum1 then Checksum2 in the parser.
                 PackByteIntoFrame(frame, (byte)(checksum & 0xFF));
@@ -161,13 +166,16 @@ namespace OBNONIX.HDLC
                         break;
                     }
 
-                    // This compares the escaped wire length, not the decoded payload size.
-                    if (unescapedByte > _maxPayloadSize)
+                    // This compares the escaped wire length, which is at most twice the decoded
+                    // payload size. The decoded size is checked as the payload arrives.
+                    if (unescapedByte > 2 * _maxPayloadSize)
                     {
                         _state = HDLCParserState.WaitStart;
                         break;
                     }
                     _frame.PayloadLength = unescapedByte;
+                    // A frame cut off by a new start flag leaves its bytes behind.
+                    _frame.Payload.Clear();
                     _calcdChecksum = 0;
                     _payloadBytesRxd = 0;
                     _dstBufferBytesWritten = 0;
@@ -192,6 +200,11 @@ namespace OBNONIX.HDLC
 
                     _frame.Payload.Add(unescapedByte);
                     _dstBufferBytesWritten++;
+                    if (_dstBufferBytesWritten > _maxPayloadSize)
+                    {
+                        _state = HDLCParserState.WaitStart;
+                        break;
+                    }
                     // The checksum adds the wire bytes. For an escaped byte, that is the 0x7D plus
                     // the masked byte, which matches how the packer sums.
                     _calcdChecksum += rawByte;
@@ -229,6 +242,12 @@ namespace OBNONIX.HDLC
                         // the next byte is pushed, so copy it before pushing more.
                         returnFrame = _frame;
                         _state = HDLCParserState.WaitStart;
+                    }
+                    else
+                    {
+                        // A bad checksum or a missing stop flag drops the frame. A flag here may
+                        // already start the next frame.
+                        _state = rawByte == HDLCConstants.START_FLAG ? HDLCParserState.Address : HDLCParserState.WaitStart;
                     }
                     break;
             }

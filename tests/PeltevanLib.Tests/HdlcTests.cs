@@ -35,6 +35,23 @@ namespace PeltevanLib.Tests
         }
 
         [Fact]
+        public void FlagValuedHeaderBytesAndEscapedPayloadsUpToTheMaximumParseBack()
+        {
+            var hdlc = new PWFHDLC(125);
+            var payload = Enumerable.Repeat((byte)0x01, 125).ToList();
+
+            List<byte> wire = hdlc.HDLCPackFrame(0x7E, 0x7D, payload);
+
+            Assert.Equal([0x7E, 0x7D, 0x5E, 0x7D, 0x5D, 0x7D, 0x5D, 0x01], wire.Take(8));
+            HdlcFrame frame = Assert.Single(ParseAll(hdlc, wire));
+            Assert.Equal(0x7E, frame.Address);
+            Assert.Equal(0x7D, frame.MessageType);
+            Assert.Equal(payload, frame.Payload);
+            var flags = new PWFHDLC(8);
+            Assert.Equal(Enumerable.Repeat((byte)0x7E, 8), Assert.Single(ParseAll(flags, flags.HDLCPackFrame(0x01, 0x00, Enumerable.Repeat((byte)0x7E, 8).ToList()))).Payload);
+        }
+
+        [Fact]
         public void EmptyPayloadFrameParsesBack()
         {
             var hdlc = new PWFHDLC(120);
@@ -55,10 +72,14 @@ namespace PeltevanLib.Tests
             List<byte> tooLong = new PWFHDLC(120).HDLCPackFrame(0x01, 0x00, Enumerable.Repeat((byte)0x11, 9).ToList());
             List<byte> doubleEscape = [0x7E, 0x01, 0x00, 0x7D, 0x7D];
 
-            List<HdlcFrame> frames = ParseAll(hdlc, badChecksum.Concat(tooLong).Concat(doubleEscape).Concat(good));
+            List<byte> cutOff = good.Take(5).ToList();
+            List<byte> noStopFlag = badChecksum.Take(badChecksum.Count - 1).ToList();
 
-            HdlcFrame frame = Assert.Single(frames);
-            Assert.Equal(new List<byte> { 0x10, 0x20, 0x30 }, frame.Payload);
+            List<HdlcFrame> frames = ParseAll(hdlc, badChecksum.Concat(good).Concat(cutOff).Concat(good).Concat(noStopFlag).Concat(good)
+                .Concat(tooLong).Concat(doubleEscape).Concat(good));
+
+            Assert.Equal(4, frames.Count);
+            Assert.All(frames, frame => Assert.Equal(new List<byte> { 0x10, 0x20, 0x30 }, frame.Payload));
             Assert.Throws<ArgumentException>(() => hdlc.HDLCPackFrame(0x01, 0x00, Enumerable.Repeat((byte)0, 9).ToList()));
         }
     }
