@@ -4,6 +4,8 @@ using Xunit;
 
 namespace PeltevanLib.Tests
 {
+    [CollectionDefinition(nameof(CsvWriterTests), DisableParallelization = true)]
+    [Collection(nameof(CsvWriterTests))]
     public class CsvWriterTests
     {
         [Fact]
@@ -24,6 +26,26 @@ namespace PeltevanLib.Tests
             Assert.Equal(header, afterReset);
             Assert.Throws<ArgumentException>(() => writer.AddData(1, new Dictionary<int, double> { [9] = 1 }));
             File.Delete(file);
+        }
+
+        [Fact]
+        public void DisposeAndARefusedConstructionLeaveNoTemporaryFile()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string? tmpDir = Environment.GetEnvironmentVariable("TMPDIR");
+            Environment.SetEnvironmentVariable("TMPDIR", dir);
+            try
+            {
+                Assert.Throws<NotSupportedException>(() => new PeltevanCSVWriter(TELDEMEXModelID.MODID_CTRL, [0]));
+                Assert.Throws<ArgumentOutOfRangeException>(() => new PeltevanCSVWriter(TELDEMEXModelID.MODID_TELDEMEX30002, [99]));
+                new PeltevanCSVWriter(TELDEMEXModelID.MODID_TELDEMEX30002, [0]).Dispose();
+                Assert.Empty(Directory.GetFiles(dir));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TMPDIR", tmpDir);
+                Directory.Delete(dir, true);
+            }
         }
     }
 }

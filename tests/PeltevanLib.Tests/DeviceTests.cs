@@ -114,8 +114,14 @@ namespace PeltevanLib.Tests
             Assert.Equal(DefaultPeltevanConfigs.TELDEMEX30001DefaultConfig, peltevan.GetConfigString());
             peltevan.StartLogging();
             Thread.Sleep(2000);
-            peltevan.StopLogging();
             Assert.True(received > 0);
+            // Refused while logging, it leaves no config cached; signals still come on that link.
+            Assert.False(peltevan.SetConfig("SRATE:100,TYPE:XX\n"));
+            int beforeRefusal = received;
+            Thread.Sleep(3000);
+            peltevan.StopLogging();
+            Assert.True(peltevan.IsConnected());
+            Assert.True(received > beforeRefusal);
             peltevan.Disconnect();
         }
 

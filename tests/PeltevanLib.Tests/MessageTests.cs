@@ -76,6 +76,25 @@ namespace PeltevanLib.Tests
         }
 
         [Fact]
+        public void MessagesDecodedFromEqualPayloadsAreOneSetEntry()
+        {
+            List<byte> main = Enumerable.Repeat((byte)0, 28).ToList();
+            List<byte> thermal = Enumerable.Repeat((byte)0, 36).ToList();
+
+            var set = new HashSet<object>
+            {
+                new BasePeltevanMessage("port", 0, TELDEMEXModelID.MODID_TELDEMEX30001, main.ToList()),
+                new BasePeltevanMessage("port", 0, TELDEMEXModelID.MODID_TELDEMEX30001, main.ToList()),
+                new TCPeltevanMessage("port", 1, TELDEMEXModelID.MODID_TELDEMEX30001, thermal.ToList()),
+                new TCPeltevanMessage("port", 1, TELDEMEXModelID.MODID_TELDEMEX30001, thermal.ToList()),
+                new RTDPeltevanMessage("port", 1, TELDEMEXModelID.MODID_TELDEMEX30002, thermal.ToList()),
+                new RTDPeltevanMessage("port", 1, TELDEMEXModelID.MODID_TELDEMEX30002, thermal.ToList()),
+            };
+
+            Assert.Equal(3, set.Count);
+        }
+
+        [Fact]
         public void ThermalGroupsRefuseTheWrongModelOrLength()
         {
             List<byte> payload = ThermalPayload(0);

@@ -156,10 +156,10 @@ namespace PeltevanLib
         public void Disconnect()
         {
             // Stopping logging first unhooks the message handlers, so no frame reaches a writer
-            // that is being reset.
+            // that is being released.
             StopLogging();
             _serialServ.StopRx();
-            _csvWriter?.Reset();
+            _csvWriter?.Dispose();
             _csvWriter = null;
             _rawConfig = null;
             _devInfo = null;
@@ -181,8 +181,10 @@ namespace PeltevanLib
             _peltevanLog.Clear();
             
             
-            // Handlers are added without being removed first, so calling this twice delivers each
-            // message twice.
+            // Handlers are removed before they are added, so calling this twice still delivers each
+            // message once.
+            _serialServ.OnR3actorMessageReceived -= HandleIncomingMessage;
+            _serialServ.UnexpectedDC -= HandleUnexpectedDC;
             _serialServ.OnR3actorMessageReceived += HandleIncomingMessage;
             _serialServ.UnexpectedDC += HandleUnexpectedDC;
             logging = true;
@@ -287,7 +289,8 @@ namespace PeltevanLib
             }
 
 
-            //Allocate new CSV file
+            //Allocate new CSV file, in place of the one Connect allocated
+            _csvWriter?.Dispose();
             _csvWriter = new PeltevanCSVWriter(_devInfo.ModId, GetActiveSignals());
             return true;
         }
@@ -485,8 +488,8 @@ namespace PeltevanLib
             }
 
             
-            //Check if all signals are present
-            if (_sigValsPresent.Count == GetActiveSignals().Count)
+            //Check if all signals are present; with no config read, no row is written
+            if (_sigValsPresent.Count == GetActiveSignals()?.Count)
             {
                 Dictionary<int, double> sigVals = new Dictionary<int, double>();
                 foreach (int sig in _sigValsPresent.Keys)

@@ -53,9 +53,8 @@ namespace TELDEMEX_Common
 
         public override int GetHashCode()
         {
-            // The payload is hashed by reference, so two equal objects can still give different
-            // hash codes.
-            return HashCode.Combine(SignalGroupIndex, Payload);
+            // The payload is hashed by its bytes, as Equals compares it.
+            return HashCode.Combine(SignalGroupIndex, Payload.Aggregate(0, (hash, b) => HashCode.Combine(hash, b)));
         }
 
         public byte[] GetPayloadBytes(bool requestMode)

@@ -5,7 +5,7 @@ namespace IxneNia.Services;
 /// <summary>
 /// A class to create and manipulate Peltevan data files (.rrp files)
 /// </summary>
-public class PeltevanCSVWriter {
+public class PeltevanCSVWriter : IDisposable {
     /// <summary>
     /// The list of signal IDs to be included in the file
     /// </summary>
@@ -45,13 +45,18 @@ public class PeltevanCSVWriter {
         // without append, so it starts empty.
         Filename = Path.GetTempFileName();
         Writer = new(Filename);
-        // Only TELDEMEX30001 and TELDEMEX30002 have a table; any other model ID throws NotSupportedException
-        // here.
-        DefTable = TELDEMEXCommon.GetDefTableFromModId(modelID);
-        // The sort must run before PrintHeader so that the header names and every data row share
-        // one column order, which is ascending table index.
-        signalIDs.Sort();
-        PrintHeader();
+        try {
+            // Only TELDEMEX30001 and TELDEMEX30002 have a table; any other model ID throws NotSupportedException
+            // here, after the temporary file is closed and deleted.
+            DefTable = TELDEMEXCommon.GetDefTableFromModId(modelID);
+            // The sort must run before PrintHeader so that the header names and every data row share
+            // one column order, which is ascending table index.
+            signalIDs.Sort();
+            PrintHeader();
+        } catch {
+            Dispose();
+            throw;
+        }
     }
 
     /// <summary>
@@ -116,6 +121,14 @@ public class PeltevanCSVWriter {
         // After a reset the file holds only the header, with the same model and the same columns
         // as before.
         PrintHeader();
+    }
+
+    /// <summary>
+    /// Closes and deletes the temporary file. The instance is not used after this.
+    /// </summary>
+    public void Dispose() {
+        Writer.Close();
+        File.Delete(Filename);
     }
 
     /// <summary>

@@ -77,11 +77,11 @@ namespace PeltevanLib.PeltevanConfigure
         }
 
         /// <summary>
-        /// Configs is hashed by reference, so two equal results can hash differently.
+        /// Configs is hashed by its entries, as Equals compares them.
         /// </summary>
         public override int GetHashCode()
         {
-            return HashCode.Combine(VBattEnabled, Configs);
+            return HashCode.Combine(VBattEnabled, Configs.Aggregate(0, (hash, cfg) => HashCode.Combine(hash, cfg)));
         }
     }
 }

@@ -94,7 +94,7 @@ namespace PeltevanLib.PeltevanMessages
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(VBatt, AnalogIn, MessageType, SignalGroupID);
+            return HashCode.Combine(VBatt, AnalogIn.Aggregate(0, (hash, val) => HashCode.Combine(hash, val)), MessageType, SignalGroupID);
         }
     }
 }

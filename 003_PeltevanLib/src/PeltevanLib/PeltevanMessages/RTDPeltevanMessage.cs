@@ -106,7 +106,7 @@ namespace PeltevanLib.PeltevanMessages
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(RTDVals, MessageType, SignalGroupID, SourceDeviceId);
+            return HashCode.Combine(RTDVals.Aggregate(0, (hash, val) => HashCode.Combine(hash, val)), MessageType, SignalGroupID, SourceDeviceId);
         }
     }
 }

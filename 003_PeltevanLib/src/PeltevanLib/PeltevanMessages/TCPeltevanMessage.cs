@@ -108,7 +108,7 @@ namespace PeltevanLib.PeltevanMessages
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(TCVals, MessageType, SignalGroupID, SourceDeviceId);
+            return HashCode.Combine(TCVals.Aggregate(0, (hash, val) => HashCode.Combine(hash, val)), MessageType, SignalGroupID, SourceDeviceId);
         }
     }
 }
