@@ -120,10 +120,10 @@ namespace IxneNia
         /// <param name="width">The width of the x axis (seconds)</param>
         public void SetViewWidth(double width)
         {
-            // ViewWidth is only stored inside the loop, so with no signals it keeps its old value.
+            // ViewWidth is stored even with no signals yet, since new signals take it.
+            ViewWidth = width;
             foreach (DataLogger log in Signals.Values)
             {
-                ViewWidth = width;
                 Plotting.PlotUtils.ApplyViewType(log, ViewType, width);
             }
         }
@@ -380,7 +380,7 @@ namespace IxneNia
         private void AutoScaleY()
         {
             LivePlot.Plot.Axes.AutoScaleY(TemperatureAxis);
-            LivePlot.Plot.Axes.AutoScaleExpandY(ResistanceAxis);
+            LivePlot.Plot.Axes.AutoScaleY(ResistanceAxis);
             if (PlotState == PlotState.ANALYZING)
                 LivePlot.Plot.Axes.AutoScaleY(AnalogAxis);
 
@@ -408,7 +408,7 @@ namespace IxneNia
         {
             foreach (var log in Signals.Values)
             {
-                Plotting.PlotUtils.ApplyViewType(log, ViewType, 50);
+                Plotting.PlotUtils.ApplyViewType(log, ViewType, ViewWidth);
             }
 
             LivePlot.Refresh();
@@ -517,7 +517,8 @@ namespace IxneNia
             PlotState = PlotState.ANALYZING;
 
             show_vals_on_hover.IsEnabled = true;
-            // The hover handler is tied to analysis. MonitorState detaches it again.
+            // The hover handler is tied to analysis, once. MonitorState detaches it again.
+            LivePlot.MouseMove -= HoverMouseMove;
             LivePlot.MouseMove += HoverMouseMove;
         }
 
@@ -640,7 +641,7 @@ namespace IxneNia
                     dl.LegendText = GetLegendNameFromID(modId, key);
                     dl.MarkerStyle = new(MarkerShape.FilledCircle, 5, dl.Color);
 
-                    Plotting.PlotUtils.ApplyViewType(dl, viewType, 50);
+                    Plotting.PlotUtils.ApplyViewType(dl, viewType, ViewWidth);
 
                     LivePlot.Plot.Remove(Signals[key]);
                     Signals[key] = dl;
@@ -766,7 +767,7 @@ namespace IxneNia
                 logger.LegendText = GetLegendNameFromID(modId, d.ID);
                 logger.MarkerStyle = new(MarkerShape.FilledCircle, 5, logger.Color);
 
-                Plotting.PlotUtils.ApplyViewType(logger, ViewType, 50);
+                Plotting.PlotUtils.ApplyViewType(logger, ViewType, ViewWidth);
 
                 logger.Add(time, value);
                 Signals.Add(d.ID, logger);

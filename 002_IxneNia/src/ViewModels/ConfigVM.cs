@@ -143,6 +143,11 @@ namespace IxneNia.ViewModels
                 // together with its new list.
                 UpdateShieldConfigVisibility();
                 ShieldConfigs = new ObservableCollection<SignalUserConfig>(GetDefaultThermalConfigs(selectedShield));
+                // With no first shield there is no second shield either.
+                if (selectedShield.Type == PeltevanBoardType.PELTEVAN_NONE)
+                {
+                    SelectedAuxShield = DPeltevanBoards.PeltevanShields[0];
+                }
                 NotifyPropertyChanged(nameof(SelectedShield));
             }
         }
@@ -515,8 +520,8 @@ namespace IxneNia.ViewModels
             }
 
 
-            // Shield type is inferred from slots 10-13 only; a second shield at 14-17 is assumed
-            // to match, and the cast to the shield type on the third branch of the loop below
+            // Shield type is inferred from slots 10-13 only; a second shield at 14-17 takes the type
+            // of its first configured channel in the loop below, whose cast to the shield type
             // relies on this block having set it whenever there are more than 10 entries.
             if (genCfgs.Count > 10)
             {
@@ -574,8 +579,8 @@ namespace IxneNia.ViewModels
                 }
                 else
                 {
-                    // Shield
-                    configs.Add(GeneratorToUserType(genCfgs[i], i, (PeltevanChanType)shieldType));
+                    // Shield, then second shield
+                    configs.Add(GeneratorToUserType(genCfgs[i], i, i < 14 ? (PeltevanChanType)shieldType : genCfgs.Skip(14).First(c => c.Type != PeltevanChanType.NONE).Type));
                 }
             }
             return configs;
@@ -740,21 +745,25 @@ namespace IxneNia.ViewModels
             {
                 analogConfigs = new ObservableCollection<SignalUserConfig>(results.Take(6));
                 controllerConfigs = new ObservableCollection<SignalUserConfig>(results.Skip(6).Take(4).ToList());
-                // The shield collection is cleared in place rather than replaced, and the second
-                // shield collection is left as it was.
+                // The shield collections are cleared in place rather than replaced.
                 shieldConfigs.Clear();
+                auxShieldConfigs.Clear();
                 shieldConfigVisible = Visibility.Hidden;
                 // Backing fields are set directly so the property setters do not replace the
                 // collections just loaded with defaults; change notifications are raised together
                 // at the end.
                 selectedShield = DPeltevanBoards.PeltevanShields[0]; // NONE
+                selectedAuxShield = DPeltevanBoards.PeltevanShields[0]; // NONE
                 auxShieldConfigVisible = Visibility.Hidden;
+                auxShieldComboVisible = Visibility.Hidden;
             }
             else if (results.Count == 14)
             {
                 analogConfigs = new ObservableCollection<SignalUserConfig>(results.Take(6));
                 controllerConfigs = new ObservableCollection<SignalUserConfig>(results.Skip(6).Take(4).ToList());
                 shieldConfigs = new ObservableCollection<SignalUserConfig>(results.Skip(10).Take(4).ToList());
+                auxShieldConfigs.Clear();
+                selectedAuxShield = DPeltevanBoards.PeltevanShields[0]; // NONE
                 shieldConfigVisible = Visibility.Visible;
                 auxShieldConfigVisible = Visibility.Hidden;
                 // With one shield the second-shield selector stays visible so the user can add
@@ -876,15 +885,15 @@ namespace IxneNia.ViewModels
                 ShowErrorBox("Failed to fetch configuration");
                 return;
             }
-            // The controller is set through the field so the setter does not overwrite the
-            // channels about to be loaded from the device.
+            // The controller is set through the setter, so its channels are of the device's type
+            // even when the device's config below does not load.
             switch (info.ModId)
             {
                 case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30001:
-                    selectedController = DPeltevanBoards.PeltevanControllers[0];
+                    SelectedController = DPeltevanBoards.PeltevanControllers[0];
                     break;
                 case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30002:
-                    selectedController = DPeltevanBoards.PeltevanControllers[1];
+                    SelectedController = DPeltevanBoards.PeltevanControllers[1];
                     break;
                 case TELDEMEX_Common.TELDEMEXModelID.MODID_CTRL:
                 case TELDEMEX_Common.TELDEMEXModelID.MODID_MI8:

@@ -104,9 +104,9 @@ namespace IxneNia.ViewModels
         {
             var r3a = DAppData.SetPort(port);
             r3a?.FlashConnect();
-            // The firmware image is picked from the selected port's thermal type, not from
-            // SelectedBoard.
-            if (r3a is not null && r3a.FlashFirmwareSync(selectedPort.Port.ThermalType))
+            // The firmware image is picked from SelectedBoard, which follows the selected port's
+            // thermal type when that is known and is the user's pick otherwise.
+            if (r3a is not null && r3a.FlashFirmwareSync(selectedBoard == TELDEMEX30001Board ? PeltevanChanType.TC : PeltevanChanType.RTD))
             {
                 MessageBox.Show("Successfully wrote firmware to Peltevan device", "Peltevan Flash", MessageBoxButton.OK, MessageBoxImage.Information);
             }

@@ -272,8 +272,7 @@ namespace IxneNia.ViewModels
             // new data overwrites them.
             SignalValues.Clear();
             _monitoring = true;
-            // Handlers are added on every start. StopMonitoring clears only OnNewData, so
-            // OnUnexpectedDC handlers build up across restarts.
+            // Handlers are added on every start; StopMonitoring removes both.
             r3a.OnNewData += this.HandlePeltevanMessage;
             r3a.OnUnexpectedDC += this.HandleUnexpectedDisconnect;
             r3a.StartLogging();
@@ -298,6 +297,7 @@ namespace IxneNia.ViewModels
             if (r3a is not null)
             {
                 r3a.OnNewData = null;
+                r3a.OnUnexpectedDC -= this.HandleUnexpectedDisconnect;
             }
             _signalValues.Clear();
             NotifyPropertyChanged(nameof(SignalValues));
@@ -349,9 +349,9 @@ namespace IxneNia.ViewModels
                     return;
                 }
             }
-            // The reader is closed by hand on each exit path. An exception not caught below leaves
-            // it open.
-            var fp = new System.IO.StreamReader(filename);
+            // The reader is closed by hand on each exit path, and at the end of the method on any
+            // other.
+            using var fp = new System.IO.StreamReader(filename);
 
             // scan for the .HEAD word. 
             int delimIndex = -1;
@@ -456,6 +456,11 @@ namespace IxneNia.ViewModels
 
                 for (int i = 1; i < strSignals.Count && i < headers.Count; i++)
                 {
+                    // A column whose header matched no signal is skipped.
+                    if (!headerIndexToTELDEMEXIndex.ContainsKey(i))
+                    {
+                        continue;
+                    }
                     double signal;
                     try
                     {
@@ -468,8 +473,6 @@ namespace IxneNia.ViewModels
                         return;
 
                     }
-                    // Throws KeyNotFoundException for a column whose header matched no signal,
-                    // which stops the load.
                     if (!bulkData.TryAdd(headerIndexToTELDEMEXIndex[i], [signal]))
                     {
                         bulkData[headerIndexToTELDEMEXIndex[i]].Add(signal);
