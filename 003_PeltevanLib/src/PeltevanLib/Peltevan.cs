@@ -195,11 +195,14 @@ namespace PeltevanLib
         public List<PeltevanData> StopLogging()
         {
             // ToList returns a snapshot, so later logging does not change the list the caller
-            // receives.
+            // receives. The copy is taken under the lock the receive thread appends under.
             logging = false;
             _serialServ.OnR3actorMessageReceived -= HandleIncomingMessage;
             _serialServ.UnexpectedDC -= HandleUnexpectedDC;
-            return _peltevanLog.ToList();
+            lock (_peltevanLog)
+            {
+                return _peltevanLog.ToList();
+            }
         }
 
         //Saves the currently logged data to the file specified
@@ -503,7 +506,10 @@ namespace PeltevanLib
             }
 
             //Log value
-            _peltevanLog.Add(d);
+            lock (_peltevanLog)
+            {
+                _peltevanLog.Add(d);
+            }
 
             //Inform any subscribers
             ev?.Invoke(this, new PeltevanNewDataArgs(d));

@@ -192,8 +192,13 @@ namespace PeltevanLib.PeltevanConfigure
                         // get no ID.
                         if(i < 6)
                         {
-                            // analog channel, check if it is enabled for log ids
-                            if(((AnalogConfig)cfgResults.Last()).Enabled)
+                            // analog channel, check if it is enabled for log ids; a thermal line here is
+                            // refused like any other bad config
+                            if(cfgResults.Last() is not AnalogConfig anCfgLast)
+                            {
+                                throw new ArgumentException("Invalid config string");
+                            }
+                            if(anCfgLast.Enabled)
                             {
                                 chanIds.Add(i + 1);
                             }
