@@ -34,9 +34,8 @@ namespace OBNONIX.HDLC
             {
                 return false;
             }
-            bool payload = this.Payload.SequenceEqual(other.Payload);
             return this.Address == other.Address && this.MessageType == other.MessageType && 
-                new[] { this.PayloadLength == other.PayloadLength, this.CheckSum == other.CheckSum, payload }.All(x => x == true);
+                this.PayloadLength == other.PayloadLength && this.CheckSum == other.CheckSum && this.Payload.SequenceEqual(other.Payload);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace OBNONIX.HDLC
             if (raw == HDLCConstants.ESCAPE_FLAG)
             {
                 // Two escape bytes in a row abandon the current frame.
-                if (_escapeFlag == true)
+                if (_escapeFlag)
                 {
                     _state = HDLCParserState.WaitStart;
                 }
@@ -104,7 +104,7 @@ namespace OBNONIX.HDLC
             else
             {
                 byte unescapedByte = raw;
-                if (_escapeFlag == true)
+                if (_escapeFlag)
                 {
                     // Reverses the 0x5F mask used when packing. 0x5E becomes 0x7E and 0x5D becomes
                     // 0x7D.
