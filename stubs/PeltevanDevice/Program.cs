@@ -6,7 +6,7 @@
 // (default) or 30002.
 using OBNONIX.HDLC;
 using PeltevanLib;
-using PeltevanLib.Constnats;
+using PeltevanLib.Constants;
 using PeltevanLib.PeltevanConfigure;
 using PeltevanLib.PeltevanMessages;
 using System.IO.Ports;

@@ -1,5 +1,5 @@
 using PeltevanLib;
-using PeltevanLib.Constnats;
+using PeltevanLib.Constants;
 using PeltevanLib.PeltevanConfigure;
 using PeltevanLib.PeltevanFlashing;
 using PeltevanLib.PeltevanSerial;

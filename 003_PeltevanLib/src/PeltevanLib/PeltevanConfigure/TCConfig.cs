@@ -1,4 +1,4 @@
-using PeltevanLib.Constnats;
+using PeltevanLib.Constants;
 using System;
 using System.Linq;
 

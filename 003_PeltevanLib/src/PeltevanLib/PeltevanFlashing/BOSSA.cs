@@ -1,4 +1,4 @@
-using PeltevanLib.Constnats;
+using PeltevanLib.Constants;
 using PeltevanLib.PeltevanSerial;
 using System;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-using PeltevanLib.Constnats;
+using PeltevanLib.Constants;
 using PeltevanLib.PeltevanMessages;
 using System;
 using System.Collections.Generic;

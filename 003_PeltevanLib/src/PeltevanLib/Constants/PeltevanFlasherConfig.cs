@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace PeltevanLib.Constnats
+namespace PeltevanLib.Constants
 {
     /// <summary>
     /// Fixed install locations, resolved once when the type is first used.

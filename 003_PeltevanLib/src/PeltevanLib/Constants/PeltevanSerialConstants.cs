@@ -1,8 +1,8 @@
 using PeltevanLib;
-using PeltevanLib.Constnats;
+using PeltevanLib.Constants;
 using System;
 
-namespace PeltevanLib.Constnats
+namespace PeltevanLib.Constants
 {
     /// <summary>
     /// Serial link settings shared by the device-discovery and configuration code.

@@ -1,4 +1,4 @@
-namespace PeltevanLib.Constnats
+namespace PeltevanLib.Constants
 {
     public static class PeltevanLogConstants
     {
