@@ -183,9 +183,9 @@ namespace PeltevanLib
             
             // Handlers are removed before they are added, so calling this twice still delivers each
             // message once.
-            _serialServ.OnR3actorMessageReceived -= HandleIncomingMessage;
+            _serialServ.OnPeltevanMessageReceived -= HandleIncomingMessage;
             _serialServ.UnexpectedDC -= HandleUnexpectedDC;
-            _serialServ.OnR3actorMessageReceived += HandleIncomingMessage;
+            _serialServ.OnPeltevanMessageReceived += HandleIncomingMessage;
             _serialServ.UnexpectedDC += HandleUnexpectedDC;
             logging = true;
         }
@@ -197,7 +197,7 @@ namespace PeltevanLib
             // ToList returns a snapshot, so later logging does not change the list the caller
             // receives. The copy is taken under the lock the receive thread appends under.
             logging = false;
-            _serialServ.OnR3actorMessageReceived -= HandleIncomingMessage;
+            _serialServ.OnPeltevanMessageReceived -= HandleIncomingMessage;
             _serialServ.UnexpectedDC -= HandleUnexpectedDC;
             lock (_peltevanLog)
             {

@@ -15,7 +15,7 @@ namespace PeltevanLib.PeltevanSerial
     /// </summary>
     public class PeltevanSerialService
     {
-        public EventHandler<PeltevanMessageReceivedArgs> OnR3actorMessageReceived;
+        public EventHandler<PeltevanMessageReceivedArgs> OnPeltevanMessageReceived;
         public EventHandler UnexpectedDC;
 
         public HDLCSerialService _hdlcService { get; set; }
@@ -143,7 +143,7 @@ namespace PeltevanLib.PeltevanSerial
             });
         }
 
-        #region TELDEMEX Message Senders / Peltevan Rs
+        #region Peltevan Serial
         private void RequestDevIdFrame()
         {
             SendRequestMessage(TELDEMEX_Common.TELDEMEXMessageID.MID_DEVICE_ID);
@@ -318,7 +318,7 @@ namespace PeltevanLib.PeltevanSerial
             var frame = args.Frame;
             // Copied into a local so a subscriber removed during handling cannot turn the later
             // null check and invoke into a race.
-            var subscriber = OnR3actorMessageReceived;
+            var subscriber = OnPeltevanMessageReceived;
 
             switch ((TELDEMEX_Common.TELDEMEXMessageID)frame.MessageType)
             {
@@ -355,7 +355,7 @@ namespace PeltevanLib.PeltevanSerial
                     // set the message data based on the signal group received
                     switch (signalDataMessage.SignalGroupIndex)
                     {
-                        case 0x00: // Main R3akor messages
+                        case 0x00: // Main Peltevan messages
                             peltevanMsg = new BasePeltevanMessage(srcPort,
                                                                 signalDataMessage.SignalGroupIndex,
                                                                 modelType,
