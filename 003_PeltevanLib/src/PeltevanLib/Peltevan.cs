@@ -1,5 +1,6 @@
 using TELDEMEX_Common;
 using IxneNia.Services;
+using PeltevanLib.Constants;
 using PeltevanLib.PeltevanConfigure;
 using PeltevanLib.PeltevanFlashing;
 using PeltevanLib.PeltevanLogging;
@@ -102,7 +103,7 @@ namespace PeltevanLib
                 throw new ArgumentException("Invalid COM port [" + portName + "] provided to Peltevan constructior");
             }
 
-            _serialServ = new PeltevanSerialService(portName, baudRate: 115200);
+            _serialServ = new PeltevanSerialService(portName, baudRate: PeltevanSerialConstants.PeltevanBaudRate);
         }
 
         public bool Logging { get { return logging; } }

@@ -42,7 +42,7 @@ namespace PeltevanLib.PeltevanSerial
         /// <param name="baudRate">Baud rate to use</param>
         public HDLCSerialService(string portName, int baudRate)
         {
-            // Creates the HDLC framer with a setting of 120.
+            // Creates the HDLC framer for payloads of up to 120 bytes.
             _hdlc = new PWFHDLC(120);
             _serialServ = new BinarySerialService(portName, baudRate);
 

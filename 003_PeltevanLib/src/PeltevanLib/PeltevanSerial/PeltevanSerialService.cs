@@ -205,7 +205,7 @@ namespace PeltevanLib.PeltevanSerial
         public bool SendConfig(List<ConfigMessagePacket> configs)
         {
             foreach (var config in configs)
-                if (!SendPayload(0x01, 0xD0, config.GetHDLCPayload()))
+                if (!SendPayload(0x01, (byte)PeltevanMessageType.PELTEVAN_MSG_CONF, config.GetHDLCPayload()))
                     return false;
 
             return true;
@@ -269,14 +269,14 @@ namespace PeltevanLib.PeltevanSerial
             // The local handler writes cfg from the event thread while the loop below spins on it.
             void handleHdlcFrameReady(object o, HDLCFrameReadyArgs e)
             {
-                if (e.Frame.MessageType != 0xD0)
+                if (e.Frame.MessageType != (byte)PeltevanMessageType.PELTEVAN_MSG_CONF)
                     return;
 
                 var pkt = new ConfigMessagePacket(e.Frame.Payload);
                 cfg = parser.PushNewConfigPacket(pkt);
             }
             _hdlcService.HDLCFrameReady += handleHdlcFrameReady;
-            SendRequestMessage(0xD0);
+            SendRequestMessage((byte)PeltevanMessageType.PELTEVAN_MSG_CONF);
 
             // wait for the parser to return a config string or timer to expire
             while (string.IsNullOrEmpty(cfg))
@@ -300,7 +300,7 @@ namespace PeltevanLib.PeltevanSerial
         private void HandleHdlcFrameReady(object sender, HDLCFrameReadyArgs e)
         {
             // TELDEMEX Messages are always in the first 7 IDs
-            if (e.Frame.MessageType <= 6)
+            if (e.Frame.MessageType <= (byte)TELDEMEX_Common.TELDEMEXMessageID.MID_SIGNAL_GROUP_SIGNAL)
                 HandleFDQHDLCFrame(e);
         }
 
