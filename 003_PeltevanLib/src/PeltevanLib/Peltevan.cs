@@ -149,7 +149,6 @@ namespace PeltevanLib
         public void FlashConnect()
         {
             _serialServ.StartRx(checkDevId:false);
-            return;
         }
 
 
@@ -216,8 +215,8 @@ namespace PeltevanLib
 
             // Writes the rows collected so far, then resets the writer so the next save starts
             // empty.
-            _csvWriter?.WriteCSVData(filename);
-            _csvWriter?.Reset();
+            _csvWriter.WriteCSVData(filename);
+            _csvWriter.Reset();
 
 
             return true;
@@ -422,7 +421,6 @@ namespace PeltevanLib
             TELDEMEXModelID modelId = GetModelId().Value;
             
             List<IPeltevanSignal> signalVals = new List<IPeltevanSignal>();
-            List<TELDEMEXSignalDefinition> defTable = TELDEMEXCommon.GetDefTableFromModId(modelId);
             long timestamp = args.HDLCFrameEvent.BinaryEvent.TimestampMs;
 
 

@@ -29,7 +29,7 @@ namespace PeltevanLib.MAX318XX
         public static bool TestFault(byte stat, MAX31856Fault fault)
         {
             // Any nonzero overlap with the mask counts as set.
-            return (stat & (byte)fault) == 0 ? false : true;
+            return (stat & (byte)fault) != 0;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace PeltevanLib.MAX318XX
         /// </summary>
         public static bool TestFault(byte stat, MAX31865Fault fault)
         {
-            return (stat & (byte)fault) == 0 ? false : true;
+            return (stat & (byte)fault) != 0;
         }
 
         /// <summary>

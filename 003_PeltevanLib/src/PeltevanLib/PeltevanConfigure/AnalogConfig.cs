@@ -65,7 +65,7 @@ namespace PeltevanLib.PeltevanConfigure
                         break;
                     case "EN":
                         // Any value other than "Y", including "y", means disabled.
-                        Enabled = valTok == "Y" ? true : false;
+                        Enabled = valTok == "Y";
                         break;
                     default:
                         throw new ArgumentException(err);    

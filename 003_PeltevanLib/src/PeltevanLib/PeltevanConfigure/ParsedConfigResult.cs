@@ -42,7 +42,6 @@ namespace PeltevanLib.PeltevanConfigure
         /// </summary>
         public PeltevanChanType? GetShieldThermalType()
         {
-                bool hitIndex = true;
                 bool hasTC = false;
                 bool hasRTD = false;
                 if(Configs.Count <= 4)
@@ -53,12 +52,11 @@ namespace PeltevanLib.PeltevanConfigure
                 {
                     if(Configs[i].Type == PeltevanChanType.TC)
                     {
-                        // hitIndex is always true, so this simply records that a TC entry exists.
-                        hasTC |= hitIndex;
+                        hasTC = true;
                     }
                     else if(Configs[i].Type == PeltevanChanType.RTD)
                     {
-                        hasRTD |= hitIndex;
+                        hasRTD = true;
                     }
                 }
 

@@ -52,7 +52,7 @@ namespace PeltevanLib.PeltevanConfigure
         /// </summary>
         public static bool HasVBatt(string cfgString)
         {
-            return cfgString.IndexOf("VBATT") != -1 ? true : false;
+            return cfgString.IndexOf("VBATT") != -1;
         }
 
     }

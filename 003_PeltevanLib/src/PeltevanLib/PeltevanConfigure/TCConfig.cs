@@ -28,7 +28,6 @@ namespace PeltevanLib.PeltevanConfigure
             Average = sampleAverage;
             SampleRateMs = sampleRate;
             ConvMode = convMode;
-            SampleRateMs = sampleRate;
         }
 
         public TCConfig(string cfgString)

@@ -111,25 +111,18 @@ namespace PeltevanLib.PeltevanFlashing
                 Arguments = args.GetArgsString()
             };
 
-            try
+            using (Process process = Process.Start(cmd_start_info))
             {
-                using (Process process = Process.Start(cmd_start_info))
+                if (process == null)
                 {
-                    if (process == null)
-                    {
-                        throw new ArgumentNullException("bossac process must not be null");
-                    }
-                    // Blocks the calling thread for the whole flash with no timeout.
-                    process.WaitForExit();
-                    // Only exit code zero counts as success; any other code returns false rather
-                    // than throwing.
-                    if (process.ExitCode == 0)
-                        fSuccess = true;
+                    throw new ArgumentNullException("bossac process must not be null");
                 }
-            }
-            catch (Exception ex)
-            {
-                throw;
+                // Blocks the calling thread for the whole flash with no timeout.
+                process.WaitForExit();
+                // Only exit code zero counts as success; any other code returns false rather
+                // than throwing.
+                if (process.ExitCode == 0)
+                    fSuccess = true;
             }
 
             return fSuccess;
@@ -150,7 +143,7 @@ namespace PeltevanLib.PeltevanFlashing
             {
                 writer = new BOSSAWriter(PeltevanFlasherConfig.BossacPath);
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 Debug.WriteLine("Error could not instantiate BOSSA Writer");
                 return false;
@@ -165,7 +158,7 @@ namespace PeltevanLib.PeltevanFlashing
                 // the one used for flashing.
                 args.Port = PeltevanSerialService.PerformArduinoTouchReset(portName);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 Debug.WriteLine("Error performing touch reset on board.");
                 return false;

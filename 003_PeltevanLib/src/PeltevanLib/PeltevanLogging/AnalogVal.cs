@@ -8,10 +8,10 @@ namespace PeltevanLib.PeltevanLogging
     /// </summary>
     public class AnalogVal : IPeltevanSignal, IFDQSignal, IValidValue
     {
-        public AnalogVal(float voltage, int sigDefInex, TELDEMEXModelID sourceDev, bool valid)
+        public AnalogVal(float voltage, int sigDefIndex, TELDEMEXModelID sourceDev, bool valid)
         {
             Voltage = voltage;
-            TELDEMEXSignalDefIndex = sigDefInex;
+            TELDEMEXSignalDefIndex = sigDefIndex;
             ValueValid = valid;
             SourceModId = sourceDev;
         }
