@@ -3,7 +3,7 @@ using TELDEMEX_Common;
 namespace IxneNia.Services;
 
 /// <summary>
-/// A class to create and manipulate Peltevan data files (.rrp files)
+/// A class to create and manipulate Peltevan data files (.csv files)
 /// </summary>
 public class PeltevanCSVWriter : IDisposable {
     /// <summary>
@@ -32,10 +32,10 @@ public class PeltevanCSVWriter : IDisposable {
     private double _lastStamp;
 
     /// <summary>
-    /// Creates a RrpWriter designed to generate an Peltevan-compatible Rrp file for the provided set of signal definitions for a given device type
+    /// Creates a PeltevanCSVWriter designed to generate a Peltevan-compatible CSV file for the provided set of signal definitions for a given device type
     /// </summary>
     /// <param name="modelID">The model ID for the source device</param>
-    /// <param name="signalIDs">A list of specific signals desired to be included in the output .rrp file, provided as a list of integers which are the index of their definition in the relevant device signal table</param>
+    /// <param name="signalIDs">A list of specific signals desired to be included in the output .csv file, provided as a list of integers which are the index of their definition in the relevant device signal table</param>
     public PeltevanCSVWriter(TELDEMEXModelID modelID, List<int> signalIDs) {
         // The writer keeps this caller's list rather than a copy, so the sort below also reorders
         // the caller's list.
@@ -95,7 +95,7 @@ public class PeltevanCSVWriter : IDisposable {
     }
 
     /// <summary>
-    /// Copies out the rrp contents to a new file of the given name. This may be called multiple times over the course of a loop to save data as it comes in without losing previous data.
+    /// Copies out the CSV contents to a new file of the given name. This may be called multiple times over the course of a loop to save data as it comes in without losing previous data.
     /// </summary>
     /// <param name="fileName">The filepath to create, as a full path.</param>
     public void WriteCSVData(string fileName) {
