@@ -1,5 +1,3 @@
-using TELDEMEX_Common;
-
 namespace TELDEMEX_Common {
     /// <summary>
     /// Describes a signal's metadata: source device, name, layout, limits, etc.

@@ -1,5 +1,3 @@
-using System.Numerics;
-
 namespace TELDEMEX_Common
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using PeltevanLib;
-using PeltevanLib.Constants;
 using System;
 
 namespace PeltevanLib.Constants

@@ -2,7 +2,6 @@ using PeltevanLib.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Channels;
 
 namespace PeltevanLib.PeltevanConfigure
 {

@@ -1,7 +1,6 @@
 using PeltevanLib.Constants;
 using System;
 using System.Linq;
-using System.Numerics;
 
 namespace PeltevanLib.PeltevanConfigure
 {

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
-using System.Security.Principal;
 
 namespace PeltevanLib.PeltevanFlashing
 {

@@ -1,8 +1,6 @@
 using System.IO.Ports;
-using System.Reflection.Metadata.Ecma335;
 using TELDEMEX_Common;
 using PeltevanLib.PeltevanMessages;
-using System.Security.Cryptography;
 
 namespace PeltevanLib.PeltevanSerial
 {
