@@ -871,16 +871,16 @@ namespace IxneNia.ViewModels
             }
             // Passing true asks for a connection dialog if none exists; a null result or missing
             // device info aborts the read.
-            Peltevan? r3a = DAppData.GetPeltevanWithDialog(true);
-            PeltevanDeviceInfo? info = r3a?.GetDeviceInfo();
+            Peltevan? peltevan = DAppData.GetPeltevanWithDialog(true);
+            PeltevanDeviceInfo? info = peltevan?.GetDeviceInfo();
             string cfg = String.Empty;
-            if (r3a is null || info is null)
+            if (peltevan is null || info is null)
             {
                 ShowErrorBox("No COM port configured");
                 return;
             }
 
-            if ((cfg = r3a.GetConfigString()) is null)
+            if ((cfg = peltevan.GetConfigString()) is null)
             {
                 ShowErrorBox("Failed to fetch configuration");
                 return;
@@ -929,7 +929,7 @@ namespace IxneNia.ViewModels
                     }
                     // The result of this write is not checked, and the editor is not refreshed
                     // from it.
-                    r3a.SetConfig(defaultCfg);
+                    peltevan.SetConfig(defaultCfg);
                 }
                 return;
             }

@@ -102,11 +102,11 @@ namespace IxneNia.ViewModels
         /// </summary>
         private void FlashFirmware(string port)
         {
-            var r3a = DAppData.SetPort(port);
-            r3a?.FlashConnect();
+            var peltevan = DAppData.SetPort(port);
+            peltevan?.FlashConnect();
             // The firmware image is picked from SelectedBoard, which follows the selected port's
             // thermal type when that is known and is the user's pick otherwise.
-            if (r3a is not null && r3a.FlashFirmwareSync(selectedBoard == TELDEMEX30001Board ? PeltevanChanType.TC : PeltevanChanType.RTD))
+            if (peltevan is not null && peltevan.FlashFirmwareSync(selectedBoard == TELDEMEX30001Board ? PeltevanChanType.TC : PeltevanChanType.RTD))
             {
                 MessageBox.Show("Successfully wrote firmware to Peltevan device", "Peltevan Flash", MessageBoxButton.OK, MessageBoxImage.Information);
             }

@@ -129,8 +129,8 @@ namespace IxneNia.ViewModels
 
         private void CleanupApp()
         {
-            var r3a = DAppData.GetPeltevan(false);
-            if (r3a?.Logging == true)
+            var peltevan = DAppData.GetPeltevan(false);
+            if (peltevan?.Logging == true)
             {
                 var ret = MessageBox.Show("There is still unsaved data. Are you sure you want to exit?", "Peltevan Hub", MessageBoxButton.YesNo, MessageBoxImage.Warning);
                 if (ret == MessageBoxResult.No)
@@ -162,8 +162,8 @@ namespace IxneNia.ViewModels
         /// </summary>
         private void HandlePeltevanMessage(object sender, PeltevanNewDataArgs e)
         {
-            var r3a = DAppData.GetPeltevan(false);
-            var info = r3a?.GetDeviceInfo();
+            var peltevan = DAppData.GetPeltevan(false);
+            var info = peltevan?.GetDeviceInfo();
             if (info is null)
             {
                 return;
@@ -238,10 +238,10 @@ namespace IxneNia.ViewModels
                 return;
             }
 
-            var r3a = DAppData.GetPeltevanWithDialog(true);
-            var info = r3a?.GetDeviceInfo();
+            var peltevan = DAppData.GetPeltevanWithDialog(true);
+            var info = peltevan?.GetDeviceInfo();
             StatusLineText = "Waiting for device connection...";
-            if (info is null || r3a is null)
+            if (info is null || peltevan is null)
             {
                 return;
             }
@@ -255,17 +255,14 @@ namespace IxneNia.ViewModels
             // timeout aborts the start.
             try
             {
-                var config = r3a.GetParsedConfig();
+                peltevan.GetParsedConfig();
             } 
             catch (Exception e)
             {
                 MessageBox.Show("Connection request timed out. Check your connection and configuration again and retry.", "Peltevan Hub", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
-            var modId = info.ModId;
-            var FwVer = info.FirmwareVersion;
-            var ProtoVer = info.ProtocolVersion;
-            UpdateBoardInfo(FwVer, ProtoVer);
+            UpdateBoardInfo(info.FirmwareVersion, info.ProtocolVersion);
 
             StatusLineText = "Connected to Peltevan";
             // This clears a freshly built copy, not _signalValues, so earlier values stay until
@@ -273,9 +270,9 @@ namespace IxneNia.ViewModels
             SignalValues.Clear();
             _monitoring = true;
             // Handlers are added on every start; StopMonitoring removes both.
-            r3a.OnNewData += this.HandlePeltevanMessage;
-            r3a.OnUnexpectedDC += this.HandleUnexpectedDisconnect;
-            r3a.StartLogging();
+            peltevan.OnNewData += this.HandlePeltevanMessage;
+            peltevan.OnUnexpectedDC += this.HandleUnexpectedDisconnect;
+            peltevan.StartLogging();
             _numLogged = 0;
             _plotView?.StartPlotting();
         }
@@ -292,12 +289,12 @@ namespace IxneNia.ViewModels
             }
             ArgumentNullException.ThrowIfNull(_plotView);
             UpdateBoardInfo();
-            var r3a = DAppData.GetPeltevan(false);
-            r3a?.StopLogging();
-            if (r3a is not null)
+            var peltevan = DAppData.GetPeltevan(false);
+            peltevan?.StopLogging();
+            if (peltevan is not null)
             {
-                r3a.OnNewData = null;
-                r3a.OnUnexpectedDC -= this.HandleUnexpectedDisconnect;
+                peltevan.OnNewData = null;
+                peltevan.OnUnexpectedDC -= this.HandleUnexpectedDisconnect;
             }
             _signalValues.Clear();
             NotifyPropertyChanged(nameof(SignalValues));
@@ -493,14 +490,14 @@ namespace IxneNia.ViewModels
         /// </summary>
         private void SaveDataToCSV()
         {
-            var r3a = DAppData.GetPeltevan(false);
-            var info = r3a?.GetDeviceInfo();
-            if (r3a is null || info is null)
+            var peltevan = DAppData.GetPeltevan(false);
+            var info = peltevan?.GetDeviceInfo();
+            if (peltevan is null || info is null)
             {
                 MessageBox.Show("Must connect to Peltevan and log some data first.", "IxneNia", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
-            if (r3a.Logging)
+            if (peltevan.Logging)
             {
                 var r = MessageBox.Show("Already logging data, stop logging and save data?", "IxneNia", MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (r == MessageBoxResult.No)
@@ -509,7 +506,6 @@ namespace IxneNia.ViewModels
                 }
                 StopMonitoring();
             }
-            var modId = info.ModId;
             var dlg = new System.Windows.Forms.SaveFileDialog
             {
                 ExpandedMode = false,
@@ -527,7 +523,7 @@ namespace IxneNia.ViewModels
             }
 
             var filename = dlg.FileName;
-            r3a.SaveLogToFile(filename);
+            peltevan.SaveLogToFile(filename);
             StopMonitoring();
             AnalyzeCSVFile(filename);
         }
@@ -542,8 +538,8 @@ namespace IxneNia.ViewModels
             {
                 return;
             }
-            var r3a = DAppData.GetPeltevanWithDialog(false);
-            if (r3a is not null)
+            var peltevan = DAppData.GetPeltevanWithDialog(false);
+            if (peltevan is not null)
             {
                 StartMonitoring();
             }

@@ -47,7 +47,7 @@ namespace IxneNia.ViewModels
             if (string.IsNullOrEmpty(selectedPort?.Port.PortName)) { return; }
             try
             {
-                var r3a = DAppData.SetPort(selectedPort.Port.PortName);
+                DAppData.SetPort(selectedPort.Port.PortName);
             }
             catch (Exception ex) 
             {
@@ -57,8 +57,8 @@ namespace IxneNia.ViewModels
 
             // A null result after a successful SetPort means the board did not identify itself, so
             // the port is released again.
-            var r3a2 = DAppData.GetPeltevan(false);
-            if (r3a2 is null)
+            var peltevan = DAppData.GetPeltevan(false);
+            if (peltevan is null)
             {
                 MessageBox.Show("Device did not respond to ID request. Is this a Peltevan board? Re-check connections and board software", "Peltevan Hub", MessageBoxButton.OK, MessageBoxImage.Error);
                 DAppData.ReleaseSerialService();
