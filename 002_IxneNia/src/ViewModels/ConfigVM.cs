@@ -1,4 +1,5 @@
 using PeltevanLib;
+using PeltevanLib.Constants;
 using PeltevanLib.PeltevanConfigure;
 using CommunityToolkit.Mvvm.Input;
 using IxneNia.Models;
@@ -68,7 +69,7 @@ namespace IxneNia.ViewModels
                 // field keeps its last valid number.
                 try
                 {
-                    int parsed = int.Parse(value);
+                    int.Parse(value);
                 }
                 catch
                 {
@@ -330,7 +331,6 @@ namespace IxneNia.ViewModels
             {
                 TryReadConfiguration(null);
             }
-            return;
         }
 
         /// <summary>
@@ -497,7 +497,6 @@ namespace IxneNia.ViewModels
         /// <exception cref="NotSupportedException">The device is not an Peltevan thermal model</exception>
         public List<SignalUserConfig> GeneratorToUserType(List<IChannelConfig> genCfgs, TELDEMEX_Common.TELDEMEXModelID id)
         {
-            bool isCfgChannel = true;
             List<SignalUserConfig> configs = new List<SignalUserConfig>();
             configs.EnsureCapacity(genCfgs.Count);
             PeltevanChanType controllerType;
@@ -531,13 +530,11 @@ namespace IxneNia.ViewModels
                 {
                     if (genCfgs[i].Type == PeltevanChanType.TC)
                     {
-                        // The flag is never cleared, so this only records whether any shield slot
-                        // was TC.
-                        shieldTCDetected |= isCfgChannel;
+                        shieldTCDetected = true;
                     }
                     else if (genCfgs[i].Type == PeltevanChanType.RTD)
                     {
-                        shieldRTDDetected |= isCfgChannel;
+                        shieldRTDDetected = true;
                     }
                     // We don't care about none, because it's default value.
                 }
@@ -730,7 +727,6 @@ namespace IxneNia.ViewModels
             Action onDone = () =>
             {
                 MessageBox.Show("Failed to parse configuration from string", "Config Update Fail", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
             };
 
             // Parse failures propagate as exceptions to the caller, which offers to overwrite the
@@ -917,10 +913,10 @@ namespace IxneNia.ViewModels
                     switch (info.ModId)
                     {
                         case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30001:
-                            defaultCfg = "SRATE:1000,TYPE:VBATT\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\nSRATE:1000,TYPE:TC,TCTYPE:K,FILTFREQ:60,AVG:1,CONV:AUTO\n";
+                            defaultCfg = DefaultPeltevanConfigs.TELDEMEX30001DefaultConfig;
                             break;
                         case TELDEMEX_Common.TELDEMEXModelID.MODID_TELDEMEX30002:
-                            defaultCfg = "SRATE:1000,TYPE:VBATT\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:AN,EN:Y\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\nSRATE:1000,TYPE:RTD,RTDTYPE:PT100,WIRE:THREE\n";
+                            defaultCfg = DefaultPeltevanConfigs.TELDEMEX30002DefaultConfig;
                             break;
                         case TELDEMEX_Common.TELDEMEXModelID.MODID_CTRL:
                         case TELDEMEX_Common.TELDEMEXModelID.MODID_MI8:
@@ -953,7 +949,6 @@ namespace IxneNia.ViewModels
                 }
                 ShowSuccessfullySavedFileDialog(saveFileDialog.FileName);
             }
-            return;
         }
 
         public RelayCommand ConfigApplyAllCommand { get; set; }

@@ -257,7 +257,7 @@ namespace IxneNia.ViewModels
             {
                 peltevan.GetParsedConfig();
             } 
-            catch (Exception e)
+            catch (Exception)
             {
                 MessageBox.Show("Connection request timed out. Check your connection and configuration again and retry.", "Peltevan Hub", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
@@ -380,7 +380,7 @@ namespace IxneNia.ViewModels
                 modId = (TELDEMEXModelID)Enum.Parse(typeof(TELDEMEXModelID), modIdStr);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 ShowError();
                 fp.Close();
@@ -444,7 +444,7 @@ namespace IxneNia.ViewModels
                         bulkData[-1].Add(ts);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     ShowError();
                     fp.Close();
@@ -463,7 +463,7 @@ namespace IxneNia.ViewModels
                     {
                         signal = double.Parse(strSignals[i]);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         ShowError();
                         fp.Close();
