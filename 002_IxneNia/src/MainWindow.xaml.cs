@@ -2,7 +2,6 @@ using TELDEMEX_Common;
 using IxneNia.Utilities;
 using PeltevanLib;
 using ScottPlot;
-using ScottPlot.AxisPanels;
 using ScottPlot.Plottables;
 using System;
 using System.Collections.Generic;
@@ -474,15 +473,15 @@ namespace IxneNia
                 {
                     if (!AnalogAxis.IsVisible)
                         AnalogAxis.IsVisible = true;
-                    newSignal.Axes.YAxis = (LeftAxis)AnalogAxis;
+                    newSignal.Axes.YAxis = AnalogAxis;
                 }
                 else if (sigDef[key].Unit == TELDEMEXUnit.OHM)
                 {
-                    newSignal.Axes.YAxis = (LeftAxis)ResistanceAxis;
+                    newSignal.Axes.YAxis = ResistanceAxis;
                     ResistanceAxis.IsVisible = true;
                 }
                 else
-                    newSignal.Axes.YAxis = (LeftAxis)TemperatureAxis;
+                    newSignal.Axes.YAxis = TemperatureAxis;
 
                 // This indexes the list directly, so the key must be below PlotColors.Count.
                 newSignal.LineColor = PlotColors[key];
@@ -631,11 +630,11 @@ namespace IxneNia
                     }
 
                     if (defList[key].Unit == TELDEMEXUnit.KELVIN)
-                        dl.Axes.YAxis = (LeftAxis)TemperatureAxis;
+                        dl.Axes.YAxis = TemperatureAxis;
                     else if (defList[key].Unit == TELDEMEXUnit.OHM)
-                        dl.Axes.YAxis = (LeftAxis)ResistanceAxis;
+                        dl.Axes.YAxis = ResistanceAxis;
                     else
-                        dl.Axes.YAxis = (LeftAxis)AnalogAxis;
+                        dl.Axes.YAxis = AnalogAxis;
 
                     dl.Color = GetColorFromID(key);
                     dl.LegendText = GetLegendNameFromID(modId, key);
@@ -682,11 +681,11 @@ namespace IxneNia
                     SignalXY newPlot = LivePlot.Plot.Add.SignalXY(x.ToArray(), y.ToArray());
 
                     if (defList[key].Unit == TELDEMEXUnit.KELVIN)
-                        newPlot.Axes.YAxis = (LeftAxis)TemperatureAxis;
+                        newPlot.Axes.YAxis = TemperatureAxis;
                     else if (defList[key].Unit == TELDEMEXUnit.OHM)
-                        newPlot.Axes.YAxis = (LeftAxis)ResistanceAxis;
+                        newPlot.Axes.YAxis = ResistanceAxis;
                     else
-                        newPlot.Axes.YAxis = (LeftAxis)AnalogAxis;
+                        newPlot.Axes.YAxis = AnalogAxis;
 
                     newPlot.LineColor = GetColorFromID(key);
                     newPlot.MarkerStyle = new(MarkerShape.FilledCircle, 5, newPlot.LineColor);
@@ -745,21 +744,21 @@ namespace IxneNia
             if (!Signals.ContainsKey(d.ID))
             {
                 DataLogger logger = LivePlot.Plot.Add.DataLogger();
-                LeftAxis axisToUse;
+                IYAxis axisToUse;
 
                 if (defList[d.ID].Unit == TELDEMEXUnit.VOLT)
                 {
                     if (!AnalogAxis.IsVisible)
                         AnalogAxis.IsVisible = true;
-                    axisToUse = (LeftAxis)AnalogAxis;
+                    axisToUse = AnalogAxis;
                 }
                 else if (defList[d.ID].Unit == TELDEMEXUnit.OHM)
                 {
-                    axisToUse = (LeftAxis)ResistanceAxis;
+                    axisToUse = ResistanceAxis;
                     ResistanceAxis.IsVisible = true;
                 }
                 else
-                    axisToUse = (LeftAxis)TemperatureAxis;
+                    axisToUse = TemperatureAxis;
 
 
                 logger.Axes.YAxis = axisToUse;

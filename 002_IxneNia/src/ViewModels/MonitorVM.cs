@@ -377,7 +377,7 @@ namespace IxneNia.ViewModels
             TELDEMEXModelID modId;
             try
             {
-                modId = (TELDEMEXModelID)Enum.Parse(typeof(TELDEMEXModelID), modIdStr);
+                modId = Enum.Parse<TELDEMEXModelID>(modIdStr);
 
             }
             catch (Exception)
