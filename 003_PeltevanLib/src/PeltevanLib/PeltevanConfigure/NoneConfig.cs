@@ -41,8 +41,8 @@ namespace PeltevanLib.PeltevanConfigure
                 if(type=="TYPE")
                 {
                     // Names such as VBATT that are not in the enum make this throw.
-                    var chanType = Enum.Parse(typeof(PeltevanChanType), val);
-                    if ((PeltevanChanType)chanType != PeltevanChanType.NONE)
+                    var chanType = Enum.Parse<PeltevanChanType>(val);
+                    if (chanType != PeltevanChanType.NONE)
                         throw new ArgumentException("Invalid config string");
                 }
                 else if(type== "SRATE")

@@ -55,17 +55,17 @@ namespace PeltevanLib.PeltevanConfigure
                         SampleRateMs = int.Parse(val);
                         break;
                     case "TYPE":
-                        var chanType = Enum.Parse(typeof(PeltevanChanType), val);
-                        if ((PeltevanChanType)chanType != PeltevanChanType.RTD)
+                        var chanType = Enum.Parse<PeltevanChanType>(val);
+                        if (chanType != PeltevanChanType.RTD)
                             throw new ArgumentException("Invalid config string");
                         break;
                     case "RTDTYPE":
                         // Enum.Parse also accepts numeric text, so values such as "7" pass even
                         // when undefined.
-                        RTDType = (RTDType)Enum.Parse(typeof(RTDType), val);
+                        RTDType = Enum.Parse<RTDType>(val);
                         break;
                     case "WIRE":
-                        WireType = (RTDWireType)Enum.Parse(typeof(RTDWireType), val);
+                        WireType = Enum.Parse<RTDWireType>(val);
                         break;
                     default:
                         // error

@@ -66,12 +66,12 @@ namespace PeltevanLib.PeltevanConfigure
                         SampleRateMs = int.Parse(val);
                         break;
                     case "TYPE":
-                        var chanType = Enum.Parse(typeof(PeltevanChanType), val);
-                        if ((PeltevanChanType)chanType != PeltevanChanType.TC)
+                        var chanType = Enum.Parse<PeltevanChanType>(val);
+                        if (chanType != PeltevanChanType.TC)
                             throw new ArgumentException("Invalid config string");
                         break;
                     case "TCTYPE":
-                        TCType = (TCType)Enum.Parse(typeof(TCType), val);
+                        TCType = Enum.Parse<TCType>(val);
                         break;
                     case "FILTFREQ":
                             // The number is cast without a range check, so "FILTFREQ:55" gives an
@@ -82,7 +82,7 @@ namespace PeltevanLib.PeltevanConfigure
                         Average = (SampleAverage)int.Parse(val);
                         break;
                     case "CONV":
-                        ConvMode = (ConversionMode)Enum.Parse(typeof(ConversionMode), val);
+                        ConvMode = Enum.Parse<ConversionMode>(val);
                         break;
                     default:
                         // error
