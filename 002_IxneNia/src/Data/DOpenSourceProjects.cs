@@ -19,10 +19,10 @@ namespace IxneNia.Data
                 ),
 
                 new OpenSourceProject(
-                    "ScottPlott",
+                    "ScottPlot",
                     "Alex Placeholder & Community",
                     "https://github.com/scottplot/scottplot",
-                    "ScottPlott is at the heart of IxneNia plotting, allowing us to display graphical data with multiple axis in .NET applications",
+                    "ScottPlot is at the heart of IxneNia plotting, allowing us to display graphical data with multiple axis in .NET applications",
                     "MIT License Available Here: https://raw.githubusercontent.com/ScottPlot/ScottPlot/refs/heads/main/LICENSE"
                 ),
 
