@@ -3,7 +3,6 @@ using PeltevanLib;
 using PeltevanLib.PeltevanSerial;
 using PeltevanLib.PeltevanConfigure;
 using static IxneNia.Constants.DevConfig;
-using System.Reflection.Metadata;
 using IxneNia.Data;
 using System.Windows;
 using ScottPlot;

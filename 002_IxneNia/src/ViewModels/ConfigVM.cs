@@ -10,7 +10,6 @@ using System.IO;
 using IxneNia.Data;
 using Microsoft.Win32;
 using PeltevanLib.PeltevanSerial;
-using System.Diagnostics.CodeAnalysis;
 using RelayCommand = IxneNia.Utilities.RelayCommand;
 
 namespace IxneNia.ViewModels

@@ -9,7 +9,6 @@ using TELDEMEX_Common;
 using System;
 using System.Windows;
 using Microsoft.Win32;
-using System.Xaml;
 using System.Collections.Generic;
 using System.Linq;
 
